@@ -1,0 +1,1865 @@
+/*
+ * Holds the story-driven item game's whole running state in static fields and moves it forward one
+ * line of dialogue at a time. StartNewSentence is the hub: it loads the current sentence,
+ * schedules its timing, moves items in or out of the bag, sets the scene state, queues missions
+ * and message boxes, and can auto-save. CheckMissionComplete and CheckSwitchCase decide the next
+ * branch from bag contents or thrown items, jump through StoryJumpTo, then call StartNewSentence
+ * again. Story-point progress is kept in two 't'/'f' strings, one character per knot. Both strings
+ * and the progress slots are stored in PlayerPrefs, with slots serialized to hand-built XML.
+ */
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+
+public class GameSlot
+{
+	/// <summary>
+	/// True while either message-box flag is set, so callers can treat "about to show" and
+	/// "showing" alike.
+	/// </summary>
+	public static bool IsMsgBoxOn
+	{
+		get
+		{
+			bool result;
+			if (GameSlot.isMsgBoxOn || GameSlot.isMsgBoxShowing)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+	}
+
+	public static int MissionListCount
+	{
+		get
+		{
+			return GameSlot.toShowMissionList.Count;
+		}
+	}
+
+	/// <summary>
+	/// Wraps a negative hour into the 0–24 range; for example -2 gives 22, and 8 stays 8.
+	/// </summary>
+	public static float titleT
+	{
+		get
+		{
+			bool flag = GameSlot.titleDayNightTime < 0f;
+			float result;
+			if (flag)
+			{
+				result = GameSlot.titleDayNightTime + 24f;
+			}
+			else
+			{
+				result = GameSlot.titleDayNightTime;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Reading rush applies only when no mission is pending and the current sentence neither takes
+	/// items out nor puts items in; otherwise it is 0, so item-moving lines run at normal pace.
+	/// </summary>
+	public static float RealReadRushPower
+	{
+		get
+		{
+			bool flag = GameSlot.MissionListCount == 0 && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0;
+			float result;
+			if (flag)
+			{
+				result = GameSlot.playerReadRushPower;
+			}
+			else
+			{
+				result = 0f;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Maps defaultReadSpeed to a label by bands: (-0.1, 0.1), (0.15, 0.35) and (0.4, 0.6) give the
+	/// three speed labels, and any other value gives the fallback label. Since bands are used
+	/// instead of exact matches, float drift near 0, 0.25 or 0.5 still finds a label.
+	/// </summary>
+	public static string DefaultReadSpeedStr
+	{
+		get
+		{
+			bool flag = GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f;
+			string result;
+			if (flag)
+			{
+				result = "1倍速";
+			}
+			else
+			{
+				bool flag2 = GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f;
+				if (flag2)
+				{
+					result = "2倍速";
+				}
+				else
+				{
+					bool flag3 = GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f;
+					if (flag3)
+					{
+						result = "3倍速";
+					}
+					else
+					{
+						result = "倍速异常";
+					}
+				}
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Cycles the speed through 0 → 0.25 → 0.5 → 0, using the same bands as DefaultReadSpeedStr. A
+	/// value outside every band resets to 0. The new value is copied into playerReadRushPower so it
+	/// takes effect at once.
+	/// </summary>
+	public static void SwitchDefaultReadSpeed()
+	{
+		bool flag = GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f;
+		if (flag)
+		{
+			GameSlot.defaultReadSpeed = 0.25f;
+		}
+		else
+		{
+			bool flag2 = GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f;
+			if (flag2)
+			{
+				GameSlot.defaultReadSpeed = 0.5f;
+			}
+			else
+			{
+				bool flag3 = GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f;
+				if (flag3)
+				{
+					GameSlot.defaultReadSpeed = 0f;
+				}
+				else
+				{
+					GameSlot.defaultReadSpeed = 0f;
+				}
+			}
+		}
+		GameSlot.playerReadRushPower = GameSlot.defaultReadSpeed;
+	}
+
+	/// <summary>
+	/// Manual reading holds only if the player chose it, the sentence moves no items, its type is 1
+	/// or 3, and the story-mode panel is off. In any other case reading stays automatic.
+	/// </summary>
+	public static bool IsRealManualRead
+	{
+		get
+		{
+			bool result;
+			if (GameSlot.isManualRead && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0 && (GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 3) && !GameSlot.isStoryModePanelOn)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+	}
+
+	public static string ReadModeStr
+	{
+		get
+		{
+			bool flag = GameSlot.isManualRead;
+			string result;
+			if (flag)
+			{
+				result = "手动";
+			}
+			else
+			{
+				result = "自动";
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Concatenates the digits in entry order; for example the list [1,1,2,2] gives "1122".
+	/// </summary>
+	private static string CurrentCheatCode
+	{
+		get
+		{
+			string text = "";
+			for (int i = 1; i <= GameSlot.cheatCodeList.Count; i++)
+			{
+				text += GameSlot.cheatCodeList[i - 1];
+			}
+			return text;
+		}
+	}
+
+	/// <summary>
+	/// The log shows the code before trimming, so it can show five digits. After trimming only the
+	/// last four inputs remain. For example, entering 9,1,2,3,4 drops the 9 and leaves "1234".
+	/// </summary>
+	public static void AddCheatCode(int n)
+	{
+		GameSlot.cheatCodeList.Add(n);
+		Debug.Log("current cheat code = " + GameSlot.CurrentCheatCode);
+		bool flag = GameSlot.cheatCodeList.Count > 4;
+		if (flag)
+		{
+			GameSlot.cheatCodeList.RemoveAt(0);
+		}
+		// Codes are checked only once four digits are stored. A matching code fires every time a
+		// fourth digit completes it, and the list is not cleared afterward.
+		bool flag2 = GameSlot.cheatCodeList.Count < 4;
+		if (!flag2)
+		{
+			bool flag3 = GameSlot.CurrentCheatCode == "1234";
+			if (flag3)
+			{
+				GameSlot.FullStoryKnots();
+				GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——记忆解放！", "所有剧情节点被激活了！", 0));
+			}
+			else
+			{
+				bool flag4 = GameSlot.CurrentCheatCode == "1122";
+				if (flag4)
+				{
+					// The bag level is 1-based, so the energy cap for level L is read from index
+					// L-1.
+					GameSlot.dataBag.BagEnergy = MapDataLib.mdBag.maxEnergy[GameSlot.dataBag.bagLevel - 1];
+					GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——大富翁！", "能量回复满了！", 0));
+				}
+				else
+				{
+					bool flag5 = GameSlot.CurrentCheatCode == "3311";
+					if (flag5)
+					{
+						// The level is raised only while below 30, so the code cannot push it past
+						// 30. The message box is queued either way.
+						bool flag6 = GameSlot.dataBag.bagLevel < 30;
+						if (flag6)
+						{
+							GameSlot.dataBag.bagLevel++;
+						}
+						GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——进化！", "升级了！", 0));
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Every write through this property sets COEndingTree.KnotChanged, so the ending tree
+	/// refreshes. Code that assigns the backing field directly, such as ClearStoryKnots, sets that
+	/// flag on its own.
+	/// </summary>
+	public static string HasReachedStoryKnot
+	{
+		get
+		{
+			return GameSlot.hasReachedStoryKnot;
+		}
+		set
+		{
+			GameSlot.hasReachedStoryKnot = value;
+			COEndingTree.KnotChanged = true;
+		}
+	}
+
+	/// <summary>
+	/// Counts 't' among the first 46 characters and subtracts one. For example, "ttf" followed by
+	/// 43 'f' gives 2 't' and returns 1. The string must hold at least 46 characters, or indexing
+	/// throws.
+	/// </summary>
+	public static int KnotReachCount
+	{
+		get
+		{
+			int num = 0;
+			for (int i = 1; i <= 46; i++)
+			{
+				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
+				if (flag)
+				{
+					num++;
+				}
+			}
+			return num - 1;
+		}
+	}
+
+	public static string CompletePctStr
+	{
+		get
+		{
+			// Integer division happens before the float scaling, which keeps two decimals. For
+			// example, 10 knots gives 10*10000/366 = 273, then 273*0.01 = 2.73, shown as "2.73%".
+			return (float)(GameSlot.KnotReachCount * 10000 / 366) * 0.01f + "%";
+		}
+	}
+
+	/// <summary>
+	/// Counts the reached knots whose endingType is 1. EggEndingGotCount and BigEndingGotCount
+	/// below follow the same pattern for types 2 and 3.
+	/// </summary>
+	public static int NormalEndingGotCount
+	{
+		get
+		{
+			int num = 0;
+			for (int i = 1; i <= 46; i++)
+			{
+				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1;
+				if (flag)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+	}
+
+	public static int EggEndingGotCount
+	{
+		get
+		{
+			int num = 0;
+			for (int i = 1; i <= 46; i++)
+			{
+				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2;
+				if (flag)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+	}
+
+	public static int BigEndingGotCount
+	{
+		get
+		{
+			int num = 0;
+			for (int i = 1; i <= 46; i++)
+			{
+				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3;
+				if (flag)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+	}
+
+	/// <summary>
+	/// The egg and big counts are appended only when they are non-zero. For example, normal 3, egg
+	/// 0 and big 1 give "3+1".
+	/// </summary>
+	public static string EndingGotCountStr
+	{
+		get
+		{
+			string text = "" + GameSlot.NormalEndingGotCount;
+			bool flag = GameSlot.EggEndingGotCount > 0;
+			if (flag)
+			{
+				text = text + "+" + GameSlot.EggEndingGotCount;
+			}
+			bool flag2 = GameSlot.BigEndingGotCount > 0;
+			if (flag2)
+			{
+				text = text + "+" + GameSlot.BigEndingGotCount;
+			}
+			return text;
+		}
+	}
+
+	/// <summary>
+	/// Counts the reached knots whose endingType is 0 or 3, then subtracts one, the same way
+	/// KnotReachCount does.
+	/// </summary>
+	public static int DreamPointGot
+	{
+		get
+		{
+			int num = 0;
+			for (int i = 1; i <= 46; i++)
+			{
+				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
+				if (flag)
+				{
+					bool flag2 = MapDataLib.storyKnot.endingType[i - 1] == 0 || MapDataLib.storyKnot.endingType[i - 1] == 3;
+					if (flag2)
+					{
+						num++;
+					}
+				}
+			}
+			return num - 1;
+		}
+	}
+
+	/// <summary>
+	/// Resets the bag, the cooldown arrays and the story position to part 1/1, sentence 1, and
+	/// empties the speak and mission lists. Knot strings, history and play time are left untouched.
+	/// </summary>
+	public static void InitData()
+	{
+		GameSlot.dataBag = new DataBag();
+		GameSlot.energyRecoverCD = 0f;
+		for (int i = 1; i <= 4; i++)
+		{
+			GameSlot.autoForgeCD[i - 1] = 0f;
+		}
+		for (int j = 1; j <= 16; j++)
+		{
+			GameSlot.potionGenerateCD[j - 1] = 0f;
+			GameSlot.itemIconIsMoving[j - 1] = false;
+		}
+		GameSlot.currentStoryPartLarge = 1;
+		GameSlot.currentStoryPartSmall = 1;
+		GameSlot.currentSentenceId = 1;
+		GameSlot.waitSentenceCD = 0f;
+		GameSlot.justEndOfPart = false;
+		GameSlot.ClearSpeakBubbleAndMission();
+	}
+
+	/// <summary>
+	/// Rebuilds both knot strings at 46 characters: the reached string becomes 't' plus 45 'f', and
+	/// the complete string becomes all 'f'. It also zeroes the round time and deletes progress
+	/// slots 0–7, but keeps totalPlayingTime.
+	/// </summary>
+	public static void ClearStoryKnots(ClearStoryKnotsType type = ClearStoryKnotsType.ManualClear)
+	{
+		GameSlot.hasReachedStoryKnot = "t";
+		GameSlot.hasCompleteStoryKnot = "f";
+		for (int i = 1; i <= 45; i++)
+		{
+			GameSlot.hasReachedStoryKnot += "f";
+			GameSlot.hasCompleteStoryKnot += "f";
+		}
+		GameSlot.currentRoundPlayingTime = 0f;
+		for (int j = 0; j <= 7; j++)
+		{
+			PlayerPrefs.DeleteKey("ProgressSlotStr_" + j);
+		}
+		// Only ManualClear and ClearAfterWrongData queue a message box. The newApp case resets
+		// silently.
+		bool flag = type == ClearStoryKnotsType.ManualClear;
+		if (flag)
+		{
+			GameSlot.newMsgBoxList.Add(new MsgBox("完毕", "存档已全部清空", 0));
+		}
+		else
+		{
+			bool flag2 = type == ClearStoryKnotsType.ClearAfterWrongData;
+			if (flag2)
+			{
+				GameSlot.newMsgBoxList.Add(new MsgBox("存档解析错误", "存档已全部重置", 0));
+			}
+		}
+		COEndingList.statisticsChanged = true;
+		COEndingTree.KnotChanged = true;
+	}
+
+	/// <summary>
+	/// Rebuilds the complete string at 46 characters: a leading 't', then one character for each of
+	/// the first 45 reached entries, 't' where reached and 'f' otherwise.
+	/// </summary>
+	private static void FixCompleteKnots()
+	{
+		GameSlot.hasCompleteStoryKnot = "t";
+		for (int i = 1; i <= 45; i++)
+		{
+			bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
+			if (flag)
+			{
+				GameSlot.hasCompleteStoryKnot += "t";
+			}
+			else
+			{
+				GameSlot.hasCompleteStoryKnot += "f";
+			}
+		}
+		Debug.Log("修补完成字符串完成");
+	}
+
+	/// <summary>
+	/// Writes go through the property, so KnotChanged is set on each append, and
+	/// COEndingList.statisticsChanged is set once at the end.
+	/// </summary>
+	public static void FullStoryKnots()
+	{
+		GameSlot.HasReachedStoryKnot = "t";
+		GameSlot.hasCompleteStoryKnot = "t";
+		for (int i = 1; i <= 45; i++)
+		{
+			GameSlot.HasReachedStoryKnot += "t";
+			GameSlot.hasCompleteStoryKnot += "t";
+		}
+		COEndingList.statisticsChanged = true;
+	}
+
+	/// <summary>
+	/// Loads cross-slot progress in a fixed order. The reached string comes first, because the
+	/// complete string is validated against its length. Each value falls back to a reset when it is
+	/// missing or fails to read, and GameStatus.hasLoadSlotData is set at the end either way.
+	/// </summary>
+	public static void LoadGlobalSlot()
+	{
+		bool flag = PlayerPrefs.HasKey("hasReachedStoryKnot");
+		if (flag)
+		{
+			try
+			{
+				GameSlot.HasReachedStoryKnot = PlayerPrefs.GetString("hasReachedStoryKnot");
+				// A stored string shorter than 46 is padded with 'f'. For example, a 40-character
+				// string gets 6 'f' appended, so the 46-character indexing elsewhere keeps
+				// working.
+				bool flag2 = GameSlot.hasReachedStoryKnot.Length < 46;
+				if (flag2)
+				{
+					for (int i = GameSlot.hasReachedStoryKnot.Length + 1; i <= 46; i++)
+					{
+						GameSlot.HasReachedStoryKnot += "f";
+					}
+					Debug.Log("wrong knot slot");
+				}
+			}
+			catch
+			{
+				GameSlot.ClearStoryKnots(ClearStoryKnotsType.ClearAfterWrongData);
+				Debug.Log("wrong knot slot");
+			}
+		}
+		else
+		{
+			GameSlot.ClearStoryKnots(ClearStoryKnotsType.newApp);
+			Debug.Log("no knot slot");
+		}
+		bool flag3 = PlayerPrefs.HasKey("hasCompleteStoryKnot");
+		if (flag3)
+		{
+			try
+			{
+				GameSlot.hasCompleteStoryKnot = PlayerPrefs.GetString("hasCompleteStoryKnot");
+				// When the lengths differ, the complete string is rebuilt from the reached string
+				// rather than trusted.
+				bool flag4 = GameSlot.hasCompleteStoryKnot.Length != GameSlot.hasReachedStoryKnot.Length;
+				if (flag4)
+				{
+					GameSlot.FixCompleteKnots();
+				}
+			}
+			catch
+			{
+				GameSlot.FixCompleteKnots();
+			}
+		}
+		else
+		{
+			GameSlot.FixCompleteKnots();
+		}
+		bool flag5 = PlayerPrefs.HasKey("totalPlayingTime");
+		if (flag5)
+		{
+			try
+			{
+				// Times are stored as whole seconds with SetInt, so they load back without any
+				// fraction.
+				GameSlot.totalPlayingTime = (float)PlayerPrefs.GetInt("totalPlayingTime");
+				Debug.Log("totalPlayingTime = " + GameSlot.totalPlayingTime);
+			}
+			catch
+			{
+				GameSlot.totalPlayingTime = 0f;
+				Debug.Log("wrong total playing time");
+			}
+		}
+		else
+		{
+			GameSlot.totalPlayingTime = 0f;
+			Debug.Log("no total playing time");
+		}
+		bool flag6 = PlayerPrefs.HasKey("currentRoundPlayingTime");
+		if (flag6)
+		{
+			try
+			{
+				GameSlot.currentRoundPlayingTime = (float)PlayerPrefs.GetInt("currentRoundPlayingTime");
+			}
+			catch
+			{
+				GameSlot.currentRoundPlayingTime = 0f;
+				Debug.Log("wrong playing time");
+			}
+		}
+		else
+		{
+			GameSlot.currentRoundPlayingTime = 0f;
+			Debug.Log("no playing time");
+		}
+		GameStatus.hasLoadSlotData = true;
+	}
+
+	/// <summary>
+	/// A corrupt or missing slot only queues a message box here. Any partial reset happens inside
+	/// LoadProgressSlotStr.
+	/// </summary>
+	public static void LoadSingleSlot(int id = 0)
+	{
+		bool flag = PlayerPrefs.HasKey("ProgressSlotStr_" + id);
+		if (flag)
+		{
+			try
+			{
+				GameSlot.LoadProgressSlotStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
+			}
+			catch
+			{
+				Debug.Log("wrong progress slot");
+				GameSlot.newMsgBoxList.Add(new MsgBox("报错", "存档损坏，已清理重置", 0));
+			}
+		}
+		else
+		{
+			Debug.Log("no progress slot");
+			GameSlot.newMsgBoxList.Add(new MsgBox("报错", "存档不存在，已清理重置", 0));
+		}
+	}
+
+	/// <summary>
+	/// Returns the knot name and the save time on two lines. Any parse failure, missing tag
+	/// included, gives the error label instead of throwing.
+	/// </summary>
+	private static string GetSlotBriefStr(string dataStr)
+	{
+		XmlDocument xmlDocument = new XmlDocument();
+		xmlDocument.XmlResolver = null;
+		string text = "";
+		try
+		{
+			xmlDocument.LoadXml(dataStr);
+			text = text + xmlDocument.GetElementsByTagName("knotName")[0].InnerText + "\n";
+			text += xmlDocument.GetElementsByTagName("dateTime")[0].InnerText;
+		}
+		catch
+		{
+			text = "数据解析错误";
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// A slot without a key gives the empty-slot label, and XML is not parsed in that case.
+	/// </summary>
+	public static string GetSlotBriefStr(int id = 0)
+	{
+		bool flag = PlayerPrefs.HasKey("ProgressSlotStr_" + id);
+		string result;
+		if (flag)
+		{
+			result = GameSlot.GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
+		}
+		else
+		{
+			result = "空存档";
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Writes the chosen slot together with the shared knot strings and both play times. Times are
+	/// floored, so 123.9 seconds is stored as 123. Slot 0 is the one StartNewSentence auto-saves
+	/// to, and it queues no confirmation box.
+	/// </summary>
+	public static void SaveSlot(int id = 0)
+	{
+		PlayerPrefs.SetString("ProgressSlotStr_" + id, GameSlot.ProgressSlotStr);
+		PlayerPrefs.SetString("hasReachedStoryKnot", GameSlot.hasReachedStoryKnot);
+		PlayerPrefs.SetString("hasCompleteStoryKnot", GameSlot.hasCompleteStoryKnot);
+		PlayerPrefs.SetInt("totalPlayingTime", Mathf.FloorToInt(GameSlot.totalPlayingTime));
+		PlayerPrefs.SetInt("currentRoundPlayingTime", Mathf.FloorToInt(GameSlot.currentRoundPlayingTime));
+		bool flag = id > 0;
+		if (flag)
+		{
+			GameSlot.newMsgBoxList.Add(new MsgBox("存档成功", "现在时刻：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm"), 0));
+		}
+	}
+
+	public static void ShowCurrentProgressId()
+	{
+		Debug.Log(string.Concat(new object[]
+		{
+			"currentStoryPartLarge =",
+			GameSlot.currentStoryPartLarge,
+			",currentStoryPartSmall = ",
+			GameSlot.currentStoryPartSmall,
+			",currentSentenceId = ",
+			GameSlot.currentSentenceId
+		}));
+	}
+
+	/// <summary>
+	/// Parses a slot made by ProgressSlotStr. LoadXml runs outside the try, so malformed XML throws
+	/// to the caller, which LoadSingleSlot catches. Errors after parsing fall into the catch below,
+	/// which resets progress in place.
+	/// </summary>
+	public static void LoadProgressSlotStr(string dataStr)
+	{
+		XmlDocument xmlDocument = new XmlDocument();
+		xmlDocument.XmlResolver = null;
+		xmlDocument.LoadXml(dataStr);
+		try
+		{
+			string innerText = xmlDocument.GetElementsByTagName("slotVersion")[0].InnerText;
+			GameSlot.dataBag.LoadSlotData(xmlDocument.GetElementsByTagName("bag")[0].OuterXml);
+			GameSlot.currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
+			GameSlot.currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
+			GameSlot.currentSentenceId = int.Parse(xmlDocument.GetElementsByTagName("currentSentenceId")[0].InnerText);
+			Debug.Log(string.Concat(new object[]
+			{
+				"currentStoryPartLarge =",
+				GameSlot.currentStoryPartLarge,
+				",currentStoryPartSmall = ",
+				GameSlot.currentStoryPartSmall,
+				",currentSentenceId = ",
+				GameSlot.currentSentenceId
+			}));
+			// The saved countdown is parked here and applied by the next StartNewSentence, which
+			// resumes the line with the time that was left.
+			GameSlot.slotSaved_waitSentenceCD = float.Parse(xmlDocument.GetElementsByTagName("waitSentenceCD")[0].InnerText);
+			GameSlot.newDayNightTime = int.Parse(xmlDocument.GetElementsByTagName("newDayNightTime")[0].InnerText);
+			GameSlot.instantTimeChange = true;
+			// Missions are stored as three parallel tag sequences, paired by position. Entries are
+			// appended to toShowMissionList, so the list should already be empty, as InitData
+			// leaves it.
+			int count = xmlDocument.GetElementsByTagName("missionLargeId").Count;
+			for (int i = 1; i <= count; i++)
+			{
+				GameSlot.toShowMissionList.Add(MapStory.GetSentence(int.Parse(xmlDocument.GetElementsByTagName("missionLargeId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSmallId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSentenceId")[i - 1].InnerText)));
+			}
+			GameSlot.missionListChanged = true;
+			// Setting 1e8 keeps it above the 99999 threshold in CheckMissionComplete, so restored
+			// missions never time out. They stay open until items complete them.
+			GameSlot.missionCompleteCheckCD = 100000000f;
+			int count2 = xmlDocument.GetElementsByTagName("throwId").Count;
+			for (int j = 1; j <= count2; j++)
+			{
+				// Throw entries pair throwId with throwLv by position, as x = item id and y =
+				// level.
+				GameSlot.manualThrowOutItem.Add(new Vector2Int(int.Parse(xmlDocument.GetElementsByTagName("throwId")[j - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("throwLv")[j - 1].InnerText)));
+			}
+			GameSlot.defaultReadSpeed = 0f;
+			GameSlot.playerReadRushPower = GameSlot.defaultReadSpeed;
+		}
+		catch
+		{
+			GameSlot.dataBag = new DataBag();
+			GameSlot.currentStoryPartLarge = 1;
+			GameSlot.currentStoryPartSmall = 1;
+			GameSlot.currentSentenceId = 1;
+			// Setting -99999 marks that no saved countdown waits to be applied, and
+			// StartNewSentence tests for values above -99998. The orders 2 and 5 are queued for
+			// another handler.
+			GameSlot.slotSaved_waitSentenceCD = -99999f;
+			GameSlot.newDayNightTime = 24000;
+			GameSlot.newMsgBoxList.Add(new MsgBox("报错", "损坏，已清理重置", 0));
+			GameSlot.systemOrderFunctionList.Add(2);
+			GameSlot.systemOrderFunctionList.Add(5);
+		}
+	}
+
+	/// <summary>
+	/// Builds the slot XML by concatenation, in the order LoadProgressSlotStr reads it back.
+	/// knotName looks up knotTitle at currentStoryPartLarge-1, so the large part must be at least
+	/// 1. The day/night value saved is the current sentence's target, not the time being shown.
+	/// </summary>
+	public static string ProgressSlotStr
+	{
+		get
+		{
+			string text = "<ProgressSlot>";
+			text = text + "<slotVersion>" + Application.version + "</slotVersion>";
+			text = text + "<dateTime>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "</dateTime>";
+			text = text + "<knotName>" + MapDataLib.storyKnot.knotTitle[GameSlot.currentStoryPartLarge - 1] + "</knotName>";
+			text += GameSlot.dataBag.DataXML;
+			text = string.Concat(new object[]
+			{
+				text,
+				"<currentStoryPartLarge>",
+				GameSlot.currentStoryPartLarge,
+				"</currentStoryPartLarge>"
+			});
+			text = string.Concat(new object[]
+			{
+				text,
+				"<currentStoryPartSmall>",
+				GameSlot.currentStoryPartSmall,
+				"</currentStoryPartSmall>"
+			});
+			text = string.Concat(new object[]
+			{
+				text,
+				"<currentSentenceId>",
+				GameSlot.currentSentenceId,
+				"</currentSentenceId>"
+			});
+			text = string.Concat(new object[]
+			{
+				text,
+				"<waitSentenceCD>",
+				GameSlot.waitSentenceCD,
+				"</waitSentenceCD>"
+			});
+			text = string.Concat(new object[]
+			{
+				text,
+				"<newDayNightTime>",
+				GameSlot.current_mss.targetDayNightTime,
+				"</newDayNightTime>"
+			});
+			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+			{
+				text = string.Concat(new object[]
+				{
+					text,
+					"<missionLargeId>",
+					GameSlot.toShowMissionList[i - 1].largePartId,
+					"</missionLargeId>"
+				});
+				text = string.Concat(new object[]
+				{
+					text,
+					"<missionSmallId>",
+					GameSlot.toShowMissionList[i - 1].smallPartId,
+					"</missionSmallId>"
+				});
+				text = string.Concat(new object[]
+				{
+					text,
+					"<missionSentenceId>",
+					GameSlot.toShowMissionList[i - 1].sentenceOrderId,
+					"</missionSentenceId>"
+				});
+			}
+			for (int j = 1; j <= GameSlot.manualThrowOutItem.Count; j++)
+			{
+				text = string.Concat(new object[]
+				{
+					text,
+					"<throwId>",
+					GameSlot.manualThrowOutItem[j - 1].x,
+					"</throwId>"
+				});
+				text = string.Concat(new object[]
+				{
+					text,
+					"<throwLv>",
+					GameSlot.manualThrowOutItem[j - 1].y,
+					"</throwLv>"
+				});
+			}
+			text += "</ProgressSlot>";
+			return text;
+		}
+	}
+
+	/// <summary>
+	/// Builds the history text by grouping consecutive entries that share both a speaker and a
+	/// large knot. Each group prints its speaker once, then its joined sentences. For example,
+	/// A:"hi", A:"yo", B:"x" gives "A\n" + turnToLines("hiyo",18) + "\n\n" + "B\n" +
+	/// turnToLines("x",18) + "\n\n".
+	/// </summary>
+	public static string HistorySentenceParagraph
+	{
+		get
+		{
+			string text = "";
+			string text2 = "";
+			string text3 = "";
+			bool flag = GameSlot.historySentenceList.Count == 0;
+			string result;
+			if (flag)
+			{
+				result = "暂无历史消息";
+			}
+			else
+			{
+				text2 = GameSlot.historySpeakerList[0];
+				bool flag2 = GameSlot.historySpeakerList[0] != "";
+				if (flag2)
+				{
+					text = text + GameSlot.historySpeakerList[0] + "\n";
+				}
+				text3 += GameSlot.historySentenceList[0];
+				// Lines with no speaker each end with their own newline and are not passed through
+				// turnToLines.
+				bool flag3 = GameSlot.historySpeakerList[0] == "";
+				if (flag3)
+				{
+					text3 += "\n";
+				}
+				for (int i = 2; i <= GameSlot.historySentenceList.Count; i++)
+				{
+					// A new group starts when the speaker changes or the large knot changes. So
+					// the same speaker in a new knot still gets a fresh header.
+					bool flag4 = GameSlot.historySpeakerList[i - 1] != text2 || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2];
+					if (flag4)
+					{
+						// text2 still holds the previous group's speaker here, so the finished
+						// group is formatted by its own speaker, not the new one.
+						bool flag5 = text2 != "";
+						if (flag5)
+						{
+							text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
+						}
+						else
+						{
+							text = text + text3 + "\n\n";
+						}
+						text3 = "";
+						bool flag6 = GameSlot.historySpeakerList[i - 1] != "";
+						if (flag6)
+						{
+							text = text + GameSlot.historySpeakerList[i - 1] + "\n";
+						}
+					}
+					text3 += GameSlot.historySentenceList[i - 1];
+					bool flag7 = GameSlot.historySpeakerList[i - 1] == "";
+					if (flag7)
+					{
+						text3 += "\n";
+					}
+					text2 = GameSlot.historySpeakerList[i - 1];
+				}
+				bool flag8 = text2 != "";
+				if (flag8)
+				{
+					text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
+				}
+				else
+				{
+					text = text + text3 + "\n\n";
+				}
+				result = text;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// Appends to the three parallel lists and caps each at 255 entries by dropping the oldest. The
+	/// lists are private and grow only here, so they stay aligned by index.
+	/// </summary>
+	public static void AddHistorySentence(int largeKnot, string newStrSpeaker, string newStrSentence)
+	{
+		GameSlot.historyLargeKnot.Add(largeKnot);
+		GameSlot.historySpeakerList.Add(newStrSpeaker);
+		GameSlot.historySentenceList.Add(newStrSentence);
+		bool flag = GameSlot.historyLargeKnot.Count > 255;
+		if (flag)
+		{
+			GameSlot.historyLargeKnot.RemoveAt(0);
+		}
+		bool flag2 = GameSlot.historySpeakerList.Count > 255;
+		if (flag2)
+		{
+			GameSlot.historySpeakerList.RemoveAt(0);
+		}
+		bool flag3 = GameSlot.historySentenceList.Count > 255;
+		if (flag3)
+		{
+			GameSlot.historySentenceList.RemoveAt(0);
+		}
+	}
+
+	/// <summary>
+	/// A removeId above 0 is a 1-based position to remove; for example 1 removes the first mission.
+	/// Any other value adds mss and restarts the timeout. When msAfterSpeed is 0, the timeout is
+	/// set to 1e8, which never counts down. Otherwise it is the value in milliseconds, so 30000
+	/// gives 30 seconds.
+	/// </summary>
+	public static void ChangeMissionList(MapStorySentence mss, int removeId)
+	{
+		bool flag = removeId > 0;
+		if (flag)
+		{
+			GameSlot.toShowMissionList.RemoveAt(removeId - 1);
+		}
+		else
+		{
+			GameSlot.toShowMissionList.Add(mss);
+			bool flag2 = mss.msAfterSpeed == 0;
+			if (flag2)
+			{
+				GameSlot.missionCompleteCheckCD = 100000000f;
+			}
+			else
+			{
+				GameSlot.missionCompleteCheckCD = (float)mss.msAfterSpeed * 0.001f;
+			}
+		}
+		GameSlot.missionListChanged = true;
+	}
+
+	/// <summary>
+	/// Each mission sentence is followed by ';', so two missions give "a;b;". An empty list gives
+	/// "".
+	/// </summary>
+	public static string GetMissionListStr()
+	{
+		bool flag = GameSlot.toShowMissionList.Count == 0;
+		string result;
+		if (flag)
+		{
+			result = "";
+		}
+		else
+		{
+			string text = "";
+			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+			{
+				text = text + GameSlot.toShowMissionList[i - 1].sentence + ";";
+			}
+			result = text;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Sets hasCompleteMissionShowing to true, which CheckMissionComplete needs before it checks
+	/// anything.
+	/// </summary>
+	public static void ClearSpeakBubbleAndMission()
+	{
+		GameSlot.toShowSpeakList.Clear();
+		GameSlot.toShowMissionList.Clear();
+		GameSlot.missionListChanged = true;
+		GameSlot.hasCompleteMissionShowing = true;
+	}
+
+	/// <summary>
+	/// An OR of AND groups. For example, ids [[3,5],[7]] with levels [[2,1],[4]] is true when (3 at
+	/// level ≥2 and 5 at level ≥1) were thrown, or when 7 at level ≥4 was. An empty outer list
+	/// gives false, and an empty inner group gives true.
+	/// </summary>
+	public static bool HasThrownLegalItemOrList(List<List<int>> itemIdOrList, List<List<int>> itemLvOrList)
+	{
+		for (int i = 1; i <= itemIdOrList.Count; i++)
+		{
+			bool flag = GameSlot.HasThrownLegalItemAndList(itemIdOrList[i - 1], itemLvOrList[i - 1]);
+			if (flag)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The id and level lists are walked by the same index, so they need equal lengths.
+	/// </summary>
+	private static bool HasThrownLegalItemAndList(List<int> itemIdAndList, List<int> itemLvAndList)
+	{
+		for (int i = 1; i <= itemIdAndList.Count; i++)
+		{
+			bool flag = !GameSlot.HasThrownLegalItem(itemIdAndList[i - 1], itemLvAndList[i - 1]);
+			if (flag)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Any thrown entry with the same id and at least the required level counts. A higher level
+	/// satisfies a lower requirement.
+	/// </summary>
+	private static bool HasThrownLegalItem(int itemId, int itemLv)
+	{
+		for (int i = 1; i <= GameSlot.manualThrowOutItem.Count; i++)
+		{
+			bool flag = GameSlot.manualThrowOutItem[i - 1].x == itemId;
+			if (flag)
+			{
+				bool flag2 = GameSlot.manualThrowOutItem[i - 1].y >= itemLv;
+				if (flag2)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Runs each frame while missions are shown. The countdown moves only when below 99999.
+	/// Reaching zero fails the whole list by jumping to the first mission's failure branch,
+	/// toPart[1]. Otherwise each mission is checked for whether it has become impossible, whether
+	/// bag items complete it, or whether thrown items complete it. A hit jumps to that mission's
+	/// branch and starts the new sentence.
+	/// </summary>
+	public static void CheckMissionComplete()
+	{
+		bool flag = GameSlot.hasCompleteMissionShowing && GameSlot.toShowMissionList.Count > 0;
+		if (flag)
+		{
+			bool flag2 = GameSlot.missionCompleteCheckCD < 99999f;
+			if (flag2)
+			{
+				GameSlot.missionCompleteCheckCD -= Time.deltaTime;
+			}
+			bool flag3 = GameSlot.missionCompleteCheckCD <= 0f;
+			if (flag3)
+			{
+				Vector2Int vector2Int = GameSlot.toShowMissionList[0].toPart[1];
+				GameSlot.toShowMissionList.Clear();
+				GameSlot.missionFailedToShow = true;
+				GameSlot.missionListChanged = true;
+				GameSlot.StoryJumpTo(vector2Int.x, vector2Int.y, false);
+				GameSlot.StartNewSentence();
+			}
+			else
+			{
+				// Walking backward lets RemoveAt drop an entry without shifting the ones not yet
+				// checked. StartNewSentence can append a mission, but appends go to the end, so
+				// i-1 still names the checked entry.
+				for (int i = GameSlot.toShowMissionList.Count; i >= 1; i--)
+				{
+					// Only missions that have a failure branch can fail early. They fail when the
+					// bag has no chance of ever producing the required items. The loop stops after
+					// one failure.
+					bool flag4 = GameSlot.toShowMissionList[i - 1].toPart[1].x > 0 && !GameSlot.dataBag.HasProbToHasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList);
+					if (flag4)
+					{
+						GameSlot.missionFailedToShow = true;
+						GameSlot.missionListChanged = true;
+						Debug.Log("impossible mission");
+						Vector2Int vector2Int2 = GameSlot.toShowMissionList[i - 1].toPart[1];
+						GameSlot.StoryJumpTo(vector2Int2.x, vector2Int2.y, false);
+						GameSlot.StartNewSentence();
+						GameSlot.toShowMissionList.RemoveAt(i - 1);
+						break;
+					}
+					// Missions with bag-item conditions are tested on current bag contents.
+					// Missions without them fall through to the thrown-item test.
+					bool flag5 = GameSlot.toShowMissionList[i - 1].caseItemIdList.Count > 0;
+					if (flag5)
+					{
+						bool flag6 = GameSlot.dataBag.HasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList) > 0;
+						if (flag6)
+						{
+							GameSlot.missionCheckedToShow = true;
+							GameSlot.missionListChanged = true;
+							Vector2Int vector2Int3 = GameSlot.toShowMissionList[i - 1].toPart[0];
+							GameSlot.StoryJumpTo(vector2Int3.x, vector2Int3.y, false);
+							GameSlot.StartNewSentence();
+							GameSlot.toShowMissionList.RemoveAt(i - 1);
+						}
+					}
+					else
+					{
+						bool flag7 = GameSlot.toShowMissionList[i - 1].getOutItemIdList.Count > 0 && GameSlot.HasThrownLegalItemOrList(GameSlot.toShowMissionList[i - 1].getOutItemIdList, GameSlot.toShowMissionList[i - 1].getOutItemLvList);
+						if (flag7)
+						{
+							// Thrown items are cleared once they complete a mission, so they can't
+							// satisfy a later one too.
+							GameSlot.manualThrowOutItem.Clear();
+							GameSlot.missionCheckedToShow = true;
+							GameSlot.missionListChanged = true;
+							Debug.Log("complete");
+							Vector2Int vector2Int4 = GameSlot.toShowMissionList[i - 1].toPart[0];
+							GameSlot.StoryJumpTo(vector2Int4.x, vector2Int4.y, false);
+							GameSlot.StartNewSentence();
+							GameSlot.toShowMissionList.RemoveAt(i - 1);
+						}
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Advances to the sentence at the current position and applies every side effect in order.
+	/// These are day/night change, history, timing, restoring a saved countdown, item removal or
+	/// addition, scene state by sentenceType, marking the knot complete, and auto-save. Jump
+	/// methods set the position first and then call this.
+	/// </summary>
+	public static void StartNewSentence()
+	{
+		GameSlot.hasClickManualComplete = false;
+		GameSlot.current_mss = MapStory.GetSentence(GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId);
+		// The flag is checked after current_mss is loaded, and the reset position (2/1/1) is used
+		// only from the next call on.
+		bool readWrongStory = GameSlot.readWrongStory;
+		if (readWrongStory)
+		{
+			GameSlot.readWrongStory = false;
+			GameStatus.printErrorInfoBullet("存档损坏！已清空！");
+			GameSlot.currentStoryPartLarge = 2;
+			GameSlot.currentStoryPartSmall = 1;
+			GameSlot.currentSentenceId = 1;
+			GameSlot.dataBag = new DataBag();
+			GameSlot.systemOrderFunctionList.Add(2);
+			GameSlot.systemOrderFunctionList.Add(5);
+		}
+		// The day/night target is pushed only when it changes, so lines that share a time don't
+		// restart the transition.
+		bool flag = GameSlot.current_mss.targetDayNightTime != GameSlot.oldDayNightTime;
+		if (flag)
+		{
+			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
+			GameSlot.oldDayNightTime = GameSlot.current_mss.targetDayNightTime;
+		}
+		bool flag2 = GameSlot.current_mss.sentenceType != 2;
+		if (flag2)
+		{
+			GameSlot.AddHistorySentence(GameSlot.current_mss.largePartId, GameSlot.current_mss.speaker, GameSlot.ReplaceSentence(GameSlot.current_mss.sentence));
+		}
+		bool flag3 = GameSlot.current_mss.sentenceType == 4 && GameSlot.current_mss.getOutItemIdList.Count > 0;
+		if (flag3)
+		{
+			// Type-4 lines that ask for thrown items clear earlier throws, so only throws made
+			// after the request count.
+			GameSlot.manualThrowOutItem.Clear();
+		}
+		bool flag4 = GameSlot.current_mss.sentenceType == 3 && GameSlot.current_mss.speaker != "";
+		if (flag4)
+		{
+			// For type 3 with a speaker, the text time follows the speaker string's length. For
+			// example, speed 50 and a 20-character string give 0.05*20 = 1.0 s. Adding
+			// msAfterSpeed 1000 and 0.5 gives waitSentenceCD 2.5.
+			GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.speaker).Length;
+			GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+		}
+		else
+		{
+			bool flag5 = GameSlot.current_mss.sentenceType == 5;
+			if (flag5)
+			{
+				GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
+				// Type 5 waits one second longer than the general case. With the same numbers as
+				// above, it gives 3.5 s.
+				GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f + 1f;
+			}
+			else
+			{
+				GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
+				GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+			}
+		}
+		GameSlot.justEndOfPart = GameSlot.current_mss.isEndSentence;
+		bool flag6 = GameSlot.current_mss.soundId > 0;
+		if (flag6)
+		{
+			GameSound.PlayStorySound(GameSlot.current_mss.soundId);
+		}
+		GameSound.NewMusicPage(GameSlot.current_mss.BGMId);
+		// When a loaded slot parked a countdown, that value is used and the difference is kept.
+		// For example, computed 2.5 and saved 1.2 give a delta of 1.3 and a wait of 1.2. The
+		// sentinel is then reset, so this happens only once.
+		bool flag7 = GameSlot.slotSaved_waitSentenceCD > -99998f;
+		if (flag7)
+		{
+			GameSlot.waitSentenceCDDelta = GameSlot.waitSentenceCD - GameSlot.slotSaved_waitSentenceCD;
+			GameSlot.waitSentenceCD = GameSlot.slotSaved_waitSentenceCD;
+			GameSlot.slotSaved_waitSentenceCD = -99999f;
+		}
+		else
+		{
+			GameSlot.waitSentenceCDDelta = 0f;
+		}
+		// Items are removed here only when the sentence has no success branch. Branching sentences
+		// leave item handling to the mission and switch checks.
+		bool flag8 = GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x == 0;
+		if (flag8)
+		{
+			for (int i = 1; i <= GameSlot.current_mss.getOutItemIdList[0].Count; i++)
+			{
+				int num = GameSlot.current_mss.getOutItemIdList[0][i - 1];
+				bool flag9 = num > 0;
+				if (flag9)
+				{
+					int num2 = GameSlot.dataBag.RemoveItemBySystem(num, GameSlot.current_mss.getOutItemLvList[0][i - 1]);
+					// Only slots 1–16 are recorded, as (slot, item id), and flagged as moving. Any
+					// other return value adds nothing.
+					bool flag10 = num2 >= 1 && num2 <= 16;
+					if (flag10)
+					{
+						GameSlot.systemGetOutItemIdList.Add(new Vector2Int(num2, num));
+						GameSlot.itemIconIsMoving[num2 - 1] = true;
+					}
+				}
+				else
+				{
+					// The id -5 means no item: it turns off the story-mode panel and queues order
+					// 22.
+					bool flag11 = num == -5;
+					if (flag11)
+					{
+						Debug.Log("qu zou mianban");
+						GameSlot.isStoryModePanelOn = false;
+						GameSlot.systemOrderFunctionList.Add(22);
+					}
+				}
+			}
+		}
+		bool flag12 = GameSlot.current_mss.putInItemIdList.Count > 0;
+		if (flag12)
+		{
+			for (int j = 1; j <= GameSlot.current_mss.putInItemIdList[0].Count; j++)
+			{
+				int num3 = GameSlot.current_mss.putInItemIdList[0][j - 1];
+				bool flag13 = num3 > 0;
+				if (flag13)
+				{
+					int num4 = GameSlot.dataBag.AddItemBySystem(num3, GameSlot.current_mss.putInItemLvList[0][j - 1]);
+					bool flag14 = num4 >= 1 && num4 <= 16;
+					if (flag14)
+					{
+						GameSlot.systemPutInItemIdList.Add(new Vector2Int(num4, num3));
+						GameSlot.itemIconIsMoving[num4 - 1] = true;
+					}
+					else
+					{
+						// When the item can't be placed in a slot 1–16 and a success branch
+						// exists, the sentence is marked to auto-jump there once it ends.
+						bool flag15 = GameSlot.current_mss.toPart[0].x > 0;
+						if (flag15)
+						{
+							GameSlot.justEndOfPart = true;
+							GameSlot.current_mss.autoJumpTo = GameSlot.current_mss.toPart[0];
+							GameSlot.current_mss.canAutoJump = true;
+						}
+					}
+				}
+				else
+				{
+					// Negative ids are not items: -2 adds the level value to bag experience, -3
+					// adds it to bag energy, and -5 turns the story-mode panel on and queues order
+					// 21.
+					bool flag16 = num3 == -2;
+					if (flag16)
+					{
+						GameSlot.dataBag.BagExp += GameSlot.current_mss.putInItemLvList[0][j - 1];
+						GameSlot.systemOrderFunctionList.Add(2);
+					}
+					else
+					{
+						bool flag17 = num3 == -3;
+						if (flag17)
+						{
+							GameSlot.dataBag.BagEnergy += GameSlot.current_mss.putInItemLvList[0][j - 1];
+							GameSlot.systemOrderFunctionList.Add(2);
+						}
+						else
+						{
+							bool flag18 = num3 == -5;
+							if (flag18)
+							{
+								GameSlot.isStoryModePanelOn = true;
+								GameSlot.systemOrderFunctionList.Add(21);
+							}
+						}
+					}
+				}
+			}
+		}
+		// Types 1 and 5 go to the speak list. The scene follows the story-mode panel, and a switch
+		// back to playing is flagged if the previous line was in story state.
+		bool flag19 = GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 5;
+		if (flag19)
+		{
+			bool isStoryModePanelOn = GameSlot.isStoryModePanelOn;
+			if (isStoryModePanelOn)
+			{
+				GameStatus.CurrentSceneState = SceneState.playing_story;
+				GameSlot.nextStoryState = SceneState.playing_story;
+			}
+			else
+			{
+				GameStatus.CurrentSceneState = SceneState.playing;
+				GameSlot.nextStoryState = SceneState.playing;
+				bool flag20 = GameSlot.currentStoryState == SceneState.playing_story;
+				if (flag20)
+				{
+					GameSlot.toChangeFromStoryToPlaying = true;
+				}
+			}
+			GameSlot.toShowSpeakList.Add(GameSlot.current_mss);
+		}
+		else
+		{
+			bool flag21 = GameSlot.current_mss.sentenceType == 2;
+			if (flag21)
+			{
+				bool isStoryModePanelOn2 = GameSlot.isStoryModePanelOn;
+				if (isStoryModePanelOn2)
+				{
+					GameStatus.CurrentSceneState = SceneState.playing_story;
+					GameSlot.nextStoryState = SceneState.playing_story;
+				}
+				else
+				{
+					GameStatus.CurrentSceneState = SceneState.playing;
+					GameSlot.nextStoryState = SceneState.playing;
+					bool flag22 = GameSlot.currentStoryState == SceneState.playing_story;
+					if (flag22)
+					{
+						GameSlot.toChangeFromStoryToPlaying = true;
+					}
+				}
+				bool flag23 = GameSlot.current_mss.diaBoxType == 1;
+				if (flag23)
+				{
+					GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, GameSlot.current_mss.sentence, 0));
+				}
+				else
+				{
+					bool flag24 = GameSlot.current_mss.diaBoxType == 2;
+					if (flag24)
+					{
+						// The option text is split as "label&number|label&number". For example,
+						// "Yes&1|No&2" gives labels [Yes, No] and values [1, 2]. An entry without
+						// '&' or with a non-number throws.
+						string[] array = GameSlot.current_mss.sentence.Split(new char[]
+						{
+							'|'
+						});
+						int num5 = array.Length;
+						List<string> list = new List<string>();
+						List<int> list2 = new List<int>();
+						for (int k = 1; k <= num5; k++)
+						{
+							string[] array2 = array[k - 1].Split(new char[]
+							{
+								'&'
+							});
+							list.Add(array2[0]);
+							list2.Add(int.Parse(array2[1]));
+						}
+						GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, list, list2));
+					}
+				}
+			}
+			else
+			{
+				// Type 3 always uses story state. The story view continues in place only when
+				// already in story state with the same diaBoxType as the last type-3 line.
+				// Otherwise a change to story is flagged.
+				bool flag25 = GameSlot.current_mss.sentenceType == 3;
+				if (flag25)
+				{
+					GameStatus.CurrentSceneState = SceneState.playing_story;
+					GameSlot.nextStoryState = SceneState.playing_story;
+					bool flag26 = GameSlot.currentStoryState == SceneState.playing;
+					if (flag26)
+					{
+						GameSlot.toChangeFromPlayingToStory = true;
+						GameSlot.toContinueStory = false;
+					}
+					else
+					{
+						bool flag27 = GameSlot.preStoryBackId != GameSlot.current_mss.diaBoxType;
+						if (flag27)
+						{
+							GameSlot.toChangeFromPlayingToStory = true;
+							GameSlot.toContinueStory = false;
+						}
+						else
+						{
+							GameSlot.toContinueStory = true;
+						}
+					}
+					GameSlot.showParagraphTime = 0f;
+					GameSlot.preStoryBackId = GameSlot.current_mss.diaBoxType;
+				}
+				else
+				{
+					bool flag28 = GameSlot.current_mss.sentenceType == 4;
+					if (flag28)
+					{
+						bool isStoryModePanelOn3 = GameSlot.isStoryModePanelOn;
+						if (isStoryModePanelOn3)
+						{
+							GameStatus.CurrentSceneState = SceneState.playing_story;
+							GameSlot.nextStoryState = SceneState.playing_story;
+						}
+						else
+						{
+							GameStatus.CurrentSceneState = SceneState.playing;
+							GameSlot.nextStoryState = SceneState.playing;
+							bool flag29 = GameSlot.currentStoryState == SceneState.playing_story;
+							if (flag29)
+							{
+								GameSlot.toChangeFromStoryToPlaying = true;
+							}
+						}
+						// Type 4 queues the sentence as a mission and starts its timeout.
+						GameSlot.ChangeMissionList(GameSlot.current_mss, 0);
+					}
+				}
+			}
+		}
+		// nextStoryState is set on every branch that changes state. For any other type it keeps
+		// its last value.
+		GameSlot.currentStoryState = GameSlot.nextStoryState;
+		bool isEndOfKnot = GameSlot.current_mss.isEndOfKnot;
+		if (isEndOfKnot)
+		{
+			GameSlot.hasCompleteStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.hasCompleteStoryKnot, GameSlot.current_mss.largePartId, 't');
+		}
+		// Sentences marked CanSave auto-save to slot 0, which queues no message box.
+		bool canSave = GameSlot.current_mss.CanSave;
+		if (canSave)
+		{
+			GameSlot.SaveSlot(0);
+		}
+	}
+
+	/// <summary>
+	/// Removes the first mission whose waitMissionId equals the current sentence's, and returns
+	/// whether one was found.
+	/// </summary>
+	private static bool CurrentMMSIsInMission()
+	{
+		for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+		{
+			bool flag = GameSlot.current_mss.waitMissionId == GameSlot.toShowMissionList[i - 1].waitMissionId;
+			if (flag)
+			{
+				GameSlot.toShowMissionList.RemoveAt(i - 1);
+				GameSlot.missionListChanged = true;
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// On success, jumps to toPart[0] and clears thrown items only when throws were the condition.
+	/// On failure, jumps to toPart[1]. In both cases a matching shown mission is removed and its
+	/// result flag set.
+	/// </summary>
+	private static void CheckCurrentMMSIsInMissionDisplay(MapStorySentence mss, bool isYes, bool isThrownItem)
+	{
+		bool flag = isYes;
+		if (flag)
+		{
+			bool flag2 = GameSlot.CurrentMMSIsInMission();
+			if (flag2)
+			{
+				GameSlot.missionCheckedToShow = true;
+			}
+			GameSlot.StoryJumpTo(GameSlot.current_mss.toPart[0].x, GameSlot.current_mss.toPart[0].y, false);
+			bool flag3 = isThrownItem;
+			if (flag3)
+			{
+				GameSlot.manualThrowOutItem.Clear();
+			}
+		}
+		else
+		{
+			bool flag4 = GameSlot.CurrentMMSIsInMission();
+			if (flag4)
+			{
+				GameSlot.missionFailedToShow = true;
+			}
+			GameSlot.StoryJumpTo(GameSlot.current_mss.toPart[1].x, GameSlot.current_mss.toPart[1].y, false);
+		}
+	}
+
+	/// <summary>
+	/// True only when the current sentence has a success branch and either a bag-item or a
+	/// thrown-item condition.
+	/// </summary>
+	public static bool HasSwitch
+	{
+		get
+		{
+			bool result;
+			if (GameSlot.current_mss.toPart[0].x > 0)
+			{
+				bool flag = GameSlot.current_mss.caseItemIdList.Count > 0 || GameSlot.current_mss.getOutItemIdList.Count > 0;
+				if (flag)
+				{
+					result = true;
+				}
+				else
+				{
+					result = false;
+				}
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// The bag-item condition takes priority over the thrown-item condition. When neither applies,
+	/// no jump is made, and StartNewSentence reloads the sentence at the unchanged position.
+	/// </summary>
+	public static void CheckSwitchCase()
+	{
+		Debug.Log("count = " + GameSlot.current_mss.caseItemIdList.Count);
+		bool flag = GameSlot.current_mss.caseItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0;
+		if (flag)
+		{
+			GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.dataBag.HasItemGroupByOr(GameSlot.current_mss.caseItemIdList, GameSlot.current_mss.caseItemLvList) > 0, false);
+		}
+		else
+		{
+			bool flag2 = GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0;
+			if (flag2)
+			{
+				GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.HasThrownLegalItemOrList(GameSlot.current_mss.getOutItemIdList, GameSlot.current_mss.getOutItemLvList), true);
+			}
+		}
+		GameSlot.StartNewSentence();
+	}
+
+	/// <summary>
+	/// Every jump starts at sentence 1 of the target part and marks large part x as reached through
+	/// the property, which also sets KnotChanged. With instantChangeTime, the target sentence is
+	/// loaded early so the day/night time can be set before the switch.
+	/// </summary>
+	public static void StoryJumpTo(int x, int y, bool instantChangeTime = false)
+	{
+		GameSlot.currentStoryPartLarge = x;
+		GameSlot.currentStoryPartSmall = y;
+		GameSlot.currentSentenceId = 1;
+		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.HasReachedStoryKnot, x, 't');
+		bool flag = instantChangeTime;
+		if (flag)
+		{
+			GameSlot.current_mss = MapStory.GetSentence(x, y, 1);
+			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
+			GameSlot.instantTimeChange = true;
+		}
+		Debug.Log("hasReachedStoryKnot updated");
+	}
+
+	/// <summary>
+	/// Unlike StoryJumpTo, it starts at the sentence MapStory.GetFirstMissionId returns, does not
+	/// mark the knot as reached, and always sets the time at once.
+	/// </summary>
+	public static void StoryJumpToAndSkipToSwitchMission(int x, int y, int z = 1)
+	{
+		GameSlot.currentStoryPartLarge = x;
+		GameSlot.currentStoryPartSmall = y;
+		GameSlot.currentSentenceId = MapStory.GetFirstMissionId(x, y, z);
+		GameSlot.current_mss = MapStory.GetSentence(GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId);
+		GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
+		GameSlot.instantTimeChange = true;
+	}
+
+	/// <summary>
+	/// Replaces "$BagLv" with the bag level and "$ItemLv&lt;id&gt;" with the highest level of that
+	/// item, for each id in the bag. Placeholders for ids not in the bag stay as written.
+	/// </summary>
+	public static string ReplaceSentence(string rawSentence)
+	{
+		string text = rawSentence;
+		bool flag = text.Contains("$BagLv");
+		if (flag)
+		{
+			text = text.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
+		}
+		bool flag2 = text.Contains("$ItemLv");
+		if (flag2)
+		{
+			for (int i = 1; i <= GameSlot.dataBag.itemId.Count; i++)
+			{
+				bool flag3 = text.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]);
+				if (flag3)
+				{
+					text = text.Replace("$ItemLv" + GameSlot.dataBag.itemId[i - 1], GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.itemId[i - 1]).ToString());
+				}
+			}
+		}
+		return text;
+	}
+
+	public static float energyRecoverCD = 0f;
+
+	/// <summary>
+	/// Four cooldowns and sixteen cooldowns, both zeroed by InitData.
+	/// </summary>
+	public static float[] autoForgeCD = new float[4];
+
+	public static float[] potionGenerateCD = new float[16];
+
+	public static float autoSaveCD;
+
+	public static DataBag dataBag;
+
+	public static int currentStoryPartLarge = 1;
+
+	public static int currentStoryPartSmall = 1;
+
+	public static int currentSentenceId = 1;
+
+	/// <summary>
+	/// The seconds left before the current line finishes. StartNewSentence sets it, and
+	/// ProgressSlotStr saves it.
+	/// </summary>
+	public static float waitSentenceCD = 0f;
+
+	public static float textFlowTime = 0f;
+
+	public static bool justEndOfPart = false;
+
+	public static float showParagraphTime = 0f;
+
+	public static bool isMsgBoxShowing = false;
+
+	public static bool isMsgBoxOn = false;
+
+	public static MapStorySentence current_mss;
+
+	public static List<MapStorySentence> toShowSpeakList = new List<MapStorySentence>();
+
+	public static List<MapStorySentence> toShowMissionList = new List<MapStorySentence>();
+
+	public static SceneState currentStoryState = SceneState.playing;
+
+	public static SceneState nextStoryState = SceneState.playing;
+
+	public static int preStoryBackId = 0;
+
+	public static bool toChangeFromPlayingToStory = false;
+
+	public static bool toChangeFromStoryToPlaying = false;
+
+	public static bool toContinueStory = false;
+
+	public static bool missionListChanged = false;
+
+	public static bool missionCheckedToShow = false;
+
+	public static bool missionFailedToShow = false;
+
+	public static bool hasCompleteMissionShowing = false;
+
+	/// <summary>
+	/// Values of 99999 or more never count down, and 1e8 is used for missions with no time limit.
+	/// </summary>
+	public static float missionCompleteCheckCD = 0f;
+
+	/// <summary>
+	/// Each entry is x = item id and y = level. The list is cleared when a mission or switch uses
+	/// it, or when a new type-4 request starts.
+	/// </summary>
+	public static List<Vector2Int> manualThrowOutItem = new List<Vector2Int>();
+
+	/// <summary>
+	/// Entries are x = bag slot 1–16 and y = item id. The same layout is used for
+	/// systemGetOutItemIdList.
+	/// </summary>
+	public static List<Vector2Int> systemPutInItemIdList = new List<Vector2Int>();
+
+	public static List<Vector2Int> systemGetOutItemIdList = new List<Vector2Int>();
+
+	/// <summary>
+	/// Indexed by slot minus one, for slots 1–16.
+	/// </summary>
+	public static bool[] itemIconIsMoving = new bool[16];
+
+	public static int newDayNightTime = 0;
+
+	public static int oldDayNightTime = 0;
+
+	public static bool instantTimeChange = false;
+
+	/// <summary>
+	/// Any value above -99998 is a parked countdown that the next StartNewSentence applies, and
+	/// -99999 means none.
+	/// </summary>
+	public static float slotSaved_waitSentenceCD = -99999f;
+
+	public static float waitSentenceCDDelta = -99999f;
+
+	public static List<MsgBox> newMsgBoxList = new List<MsgBox>();
+
+	public static List<int> systemOrderFunctionList = new List<int>();
+
+	public static bool isSystemOrderFunctionOn = false;
+
+	public static bool dissolveUntilDisappear = false;
+
+	public static bool isStoryModePanelOn = false;
+
+	public const float bubbleShiftInTime = 0.5f;
+
+	public static float titleDayNightTime = 8f;
+
+	public static float titleDayNightPreT = 7f;
+
+	public static float playerReadRushPower = 0f;
+
+	public static float defaultReadSpeed = 0f;
+
+	public static bool isManualRead = true;
+
+	public static bool hasClickManualComplete = false;
+
+	public static bool toCompleteBubbleInManual = false;
+
+	/// <summary>
+	/// 45 matches the number of characters the knot loops append after the leading one, which gives
+	/// 46 in all.
+	/// </summary>
+	public const int knotCountExceptPrologue = 45;
+
+	/// <summary>
+	/// One character per large part, 't' when reached. The string is kept at 46 characters by
+	/// ClearStoryKnots, FullStoryKnots and LoadGlobalSlot.
+	/// </summary>
+	private static string hasReachedStoryKnot = "";
+
+	public static string hasCompleteStoryKnot = "";
+
+	public static float totalPlayingTime = 0f;
+
+	public static float currentRoundPlayingTime = 0f;
+
+	public static bool readWrongStory = false;
+
+	private static List<string> historySpeakerList = new List<string>();
+
+	private static List<string> historySentenceList = new List<string>();
+
+	private static List<int> historyLargeKnot = new List<int>();
+
+	/// <summary>
+	/// Holds at most the last four digits entered through AddCheatCode.
+	/// </summary>
+	public static List<int> cheatCodeList = new List<int>();
+}
