@@ -61,7 +61,7 @@ public class SpeakBubbleUnit : MonoBehaviour
         CheckClear();
     }
 
-    void CheckManualClick() {
+    public void CheckManualClick() {
 
         if (GameSlot.toCompleteBubbleInManual && !hasClickManualComplete) {
             hasClickManualComplete = true;//这个变量在CheckAnimation中检测
