@@ -111,13 +111,19 @@ public class Program
         forgeBtn.transform.localPosition = new Vector3(-120, -300, 0);
         forgeBtn.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-60, -40), new Vector2(60, 40) };
         forgeBtn.AddComponent<MyPolygonBtn>().systemOrderId = 11;
+        foreach (string part in new[] { "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue" })
+            Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "infoPanel").transform;
         Add<COItemPanelEffects>("ItemPanelEffects");
         Add<COEconomyFlowEffect>("EconomyFlowEffect");
         Add<COSpeakBubbles>("SpeakBubbles");
         Add<COSuperTextBullets>("SuperTextBullets");
         COMissionList missions = Add<COMissionList>("MissionList");
         Get<GameObject>(missions, "missionListText").transform.parent = Get<GameObject>(panels, "playingPanelMission").transform;
-        Add<MsgBoxUnit>("MsgBox");
+        MsgBoxUnit msgBox = Add<MsgBoxUnit>("MsgBox");
+        Transform box = Get<GameObject>(msgBox, "box").transform;
+        Get<GameObject>(msgBox, "title").transform.parent = box;
+        Get<GameObject>(msgBox, "content").transform.parent = box;
+        foreach (GameObject button in Get<GameObject[]>(msgBox, "buttons")) button.transform.parent = box;
         scene.AddRange(new[] { endingList });
     }
 
