@@ -165,9 +165,11 @@ namespace UnityEngine
 
         private static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && !b.gameObject.IsAsset;
 
+        /// <summary>As in Unity, an exception in one script is logged and the frame goes on.</summary>
         private static void Call(MonoBehaviour b, string method)
         {
-            b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(b, null);
+            try { b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(b, null); }
+            catch (TargetInvocationException e) { Console.WriteLine("error: " + e.InnerException.Message); }
         }
 
         /// <summary>Calls Awake on every script in the hierarchy that is active and not yet awake.</summary>

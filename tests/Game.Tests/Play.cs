@@ -14,7 +14,7 @@ public static class Play
         + "press MsgBoxUnit.ClickButton 1\nframes 200\npress MsgBoxUnit.ClickButton 1\nframes 200\npress RushReadStory\nframes 200\n";
     /// <summary>Opens the sword's info panel and forges it to level 2, which completes the mission.</summary>
     public const string ForgeSword = "click 330 570\nframes 30\n" + "click 180 600\nframes 10\nclick 180 600\nframes 10\nclick 180 600\nframes 10\nclick 180 600\nframes 10\n"
-        + "press CloseInfoPanel\nframes 100\n";
+        + "show\npress CloseInfoPanel\nframes 100\n";
 
     public static string NewDataDir()
     {
