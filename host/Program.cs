@@ -111,8 +111,27 @@ public class Program
         forgeBtn.transform.localPosition = new Vector3(-120, -300, 0);
         forgeBtn.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-60, -40), new Vector2(60, 40) };
         forgeBtn.AddComponent<MyPolygonBtn>().systemOrderId = 11;
+        // Scene layout the code reads: texts inside their panels, hidden panels off screen.
         foreach (string part in new[] { "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue" })
             Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "infoPanel").transform;
+        foreach (string part in new[] { "bagEnergyValue", "bagExpValue", "bagLv" })
+            Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "playing").transform;
+        Get<GameObject>(panels, "saveLoadTitleStr").transform.parent = Get<GameObject>(panels, "saveLoadTitle").transform;
+        Get<GameObject>(panels, "saveLoadTitle").transform.localPosition = new Vector3(0, 500, 0);
+        for (int i = 0; i < 8; i++)
+        {
+            Transform slot = Get<GameObject[]>(panels, "btnSaveLoadSlot")[i].transform;
+            slot.localPosition = new Vector3(900, 300 - 80 * i, 0);
+            Get<GameObject[]>(panels, "btnSaveLoadSlotBrief")[i].transform.parent = slot;
+        }
+        Get<GameObject>(panels, "storyParagraphStr").transform.parent = Get<GameObject>(panels, "storyParagraphBackLayer").transform;
+        Get<GameObject>(panels, "historySentencePara").transform.parent = Get<GameObject>(panels, "historySentenceLayer").transform;
+        Get<GameObject>(panels, "appVersionInHistoryLayer").transform.parent = Get<GameObject>(panels, "historySentenceLayer").transform;
+        endingList.transform.localPosition = new Vector3(0, -960, 0);
+        GameObject moreInfo = Get<GameObject>(panels, "endingListMoreInfo");
+        moreInfo.transform.localScale = Vector3.zero;
+        foreach (string part in new[] { "moreCompletePct", "moreNormalEndingCount", "moreEggEndingCount", "moreBigEndingCount", "moreDreamPoint", "morePlayingTime", "moreRoundPlayingTime" })
+            Get<GameObject>(endingList.GetComponent<COEndingList>(), part).transform.parent = moreInfo.transform;
         Add<COItemPanelEffects>("ItemPanelEffects");
         Add<COEconomyFlowEffect>("EconomyFlowEffect");
         Add<COSpeakBubbles>("SpeakBubbles");
@@ -197,10 +216,12 @@ public class Program
         AudioSource.log.Clear();
     }
 
-    /// <summary>Active objects whose scale is not zero along the way.</summary>
+    /// <summary>Active objects whose scale is not zero along the way, centred on the screen or, as texts
+    /// are laid out from their anchors, less than half a screen to its side.</summary>
     static IEnumerable<GameObject> Visible(GameObject go)
     {
-        if (!go.activeSelf || go.transform.localScale.x == 0 || go.transform.localScale.y == 0) yield break;
+        Vector3 p = go.transform.position;
+        if (!go.activeSelf || go.transform.localScale.x == 0 || go.transform.localScale.y == 0 || p.x < -270 || p.x > 810 || p.y < 0 || p.y > 960) yield break;
         yield return go;
         for (int i = 0; i < go.transform.childCount; i++)
             foreach (GameObject c in Visible(go.transform.GetChild(i).gameObject)) yield return c;
