@@ -114,8 +114,10 @@ public class Program
         // Scene layout the code reads: texts inside their panels, hidden panels off screen.
         foreach (string part in new[] { "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue" })
             Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "infoPanel").transform;
-        foreach (string part in new[] { "bagEnergyValue", "bagExpValue", "bagLv" })
+        foreach (string part in new[] { "bagEnergyValue", "bagExpValue", "bagLv", "bagCellBoardIconLayer", "playingPanelMission" })
             Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "playing").transform;
+        foreach (GameObject label in Get<GameObject[]>(panels, "autoForgeTitle")) label.transform.parent = Get<GameObject>(panels, "playing").transform;
+        Get<GameObject>(panels, "defaultReadSpeedStr").transform.parent = Get<GameObject>(panels, "pauseBack").transform;
         Get<GameObject>(panels, "saveLoadTitleStr").transform.parent = Get<GameObject>(panels, "saveLoadTitle").transform;
         Get<GameObject>(panels, "saveLoadTitle").transform.localPosition = new Vector3(0, 500, 0);
         for (int i = 0; i < 8; i++)
