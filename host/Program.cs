@@ -112,23 +112,24 @@ public class Program
         forgeBtn.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-60, -40), new Vector2(60, 40) };
         forgeBtn.AddComponent<MyPolygonBtn>().systemOrderId = 11;
         // Scene layout the code reads: texts inside their panels, hidden panels off screen.
-        foreach (string part in new[] { "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue" })
-            Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "infoPanel").transform;
-        foreach (string part in new[] { "bagEnergyValue", "bagExpValue", "bagLv", "bagCellBoardIconLayer", "playingPanelMission" })
-            Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, "playing").transform;
+        void Inside(string panel, params string[] parts)
+        {
+            foreach (string part in parts) Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, panel).transform;
+        }
+        Inside("infoPanel", "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue");
+        Inside("playing", "bagEnergyValue", "bagExpValue", "bagLv", "bagCellBoardIconLayer", "playingPanelMission");
         foreach (GameObject label in Get<GameObject[]>(panels, "autoForgeTitle")) label.transform.parent = Get<GameObject>(panels, "playing").transform;
-        Get<GameObject>(panels, "defaultReadSpeedStr").transform.parent = Get<GameObject>(panels, "pauseBack").transform;
-        Get<GameObject>(panels, "saveLoadTitleStr").transform.parent = Get<GameObject>(panels, "saveLoadTitle").transform;
+        Inside("pauseBack", "defaultReadSpeedStr");
+        Inside("saveLoadTitle", "saveLoadTitleStr");
         Get<GameObject>(panels, "saveLoadTitle").transform.localPosition = new Vector3(0, 500, 0);
+        GameObject[] slots = Get<GameObject[]>(panels, "btnSaveLoadSlot"), briefs = Get<GameObject[]>(panels, "btnSaveLoadSlotBrief");
         for (int i = 0; i < 8; i++)
         {
-            Transform slot = Get<GameObject[]>(panels, "btnSaveLoadSlot")[i].transform;
-            slot.localPosition = new Vector3(900, 300 - 80 * i, 0);
-            Get<GameObject[]>(panels, "btnSaveLoadSlotBrief")[i].transform.parent = slot;
+            slots[i].transform.localPosition = new Vector3(900, 300 - 80 * i, 0);
+            briefs[i].transform.parent = slots[i].transform;
         }
-        Get<GameObject>(panels, "storyParagraphStr").transform.parent = Get<GameObject>(panels, "storyParagraphBackLayer").transform;
-        Get<GameObject>(panels, "historySentencePara").transform.parent = Get<GameObject>(panels, "historySentenceLayer").transform;
-        Get<GameObject>(panels, "appVersionInHistoryLayer").transform.parent = Get<GameObject>(panels, "historySentenceLayer").transform;
+        Inside("storyParagraphBackLayer", "storyParagraphStr");
+        Inside("historySentenceLayer", "historySentencePara", "appVersionInHistoryLayer");
         endingList.transform.localPosition = new Vector3(0, -960, 0);
         GameObject moreInfo = Get<GameObject>(panels, "endingListMoreInfo");
         moreInfo.transform.localScale = Vector3.zero;
