@@ -17,6 +17,7 @@ public class Program
     const float FrameTime = 1f / 60f;
     static readonly List<GameObject> scene = new List<GameObject>();
     static Transform canvas;
+    static COPanelList panelList;
 
     static readonly Dictionary<string, Type[]> prefabParts = new Dictionary<string, Type[]>
     {
@@ -101,7 +102,7 @@ public class Program
         Add<MainGame>("MainGame");
         SoundManager sound = Add<SoundManager>("SoundManager");
         Add<CODayNight>("DayNight");
-        COPanelList panels = Add<COPanelList>("PanelList");
+        COPanelList panels = panelList = Add<COPanelList>("PanelList");
         GameObject endingList = Get<GameObject>(panels, "endingList");
         Fill(endingList.AddComponent<COEndingList>());
         Fill(endingList.AddComponent<COEndingTree>());
@@ -129,6 +130,7 @@ public class Program
             briefs[i].transform.parent = slots[i].transform;
         }
         Inside("storyParagraphBackLayer", "storyParagraphStr");
+        Inside("storyParagraphBackBack", "storyParagraphBackLayer");
         Inside("historySentenceLayer", "historySentencePara", "appVersionInHistoryLayer");
         endingList.transform.localPosition = new Vector3(0, -960, 0);
         GameObject moreInfo = Get<GameObject>(panels, "endingListMoreInfo");
@@ -214,7 +216,8 @@ public class Program
         if (GameSlot.dataBag != null)
             for (int i = 1; i <= 16; i++)
                 if (GameSlot.dataBag.GetItemOrderId(i) > 0)
-                    Console.WriteLine("cell " + i + ": item " + GameSlot.dataBag.GetItemId(i) + " lv " + GameSlot.dataBag.itemLv[GameSlot.dataBag.GetItemOrderId(i) - 1]);
+                    Console.WriteLine("cell " + i + ": item " + GameSlot.dataBag.GetItemId(i) + " lv " + GameSlot.dataBag.itemLv[GameSlot.dataBag.GetItemOrderId(i) - 1]
+                        + " bar " + Get<GameObject>(Get<ItemIconUnit[]>(panelList, "itemIconUnitList")[i - 1], "progressBar").transform.localScale.x.ToString("0.##"));
         foreach (string s in AudioSource.log) Console.WriteLine("sound: " + s);
         AudioSource.log.Clear();
     }

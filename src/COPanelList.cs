@@ -1016,6 +1016,7 @@ public class COPanelList : MonoBehaviour
                 StopCoroutine("CurtainLeafInOutInPlaying");
                 StartCoroutine("CurtainLeafInOutInPlaying");
 
+                GameSlot.InitData();
                 GameSlot.LoadSingleSlot(GameSlot.systemOrderFunctionList[0] - 200);
 
                 GameSlot.StartNewSentence();

@@ -106,7 +106,7 @@ public class ItemIconUnit : MonoBehaviour
 		if (lv > 0)
 		{
 			// 获取物品升级进度上限
-			energyNeed = MapDataLib.mdItem.GetEnergyNeedByLv(lv);
+			energyNeed = MapDataLib.mdItem.GetExpNeedByLv(lv);
 			// 获取目标大小槽比例
 			scaleX = (float)progress / energyNeed;
 		}

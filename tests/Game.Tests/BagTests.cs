@@ -22,7 +22,7 @@ public class BagTests
     {
         string output = Play.Run(Play.ToMission + Play.ForgeSword + "show");
         Assert.Contains("bulletPrefab(Clone): 等级+1", output);
-        Assert.Contains("cell 3: item 11 lv 2", output);
+        Assert.Contains("cell 3: item 11 lv 2 bar 0.14", output.Substring(output.LastIndexOf("state:")));
         Assert.Contains("sentence: 剑已经锻好了！背包等级1。", output);
         Assert.DoesNotContain("missionListText: 锻造一把2级的剑", output.Substring(output.LastIndexOf("state:")));
     }

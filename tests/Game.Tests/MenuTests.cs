@@ -22,9 +22,12 @@ public class MenuTests
         Assert.Contains("content: 此存档已存在，是否覆盖？", output);
         Assert.Contains("title: 存档成功", output.Substring(output.LastIndexOf("state:")));
 
-        output = Play.Run(Play.NewGame + "press RushReadStory\nframes 200\npress ClickPauseBtn\nframes 60\npress OpenLoadMenuInPlaying\nframes 60\nshow\npress TrySaveOrLoadInSlot 3\nframes 300\nshow", dir);
+        output = Play.Run(Play.ToMission + "press ClickPauseBtn\nframes 60\npress OpenLoadMenuInPlaying\nframes 60\nshow\npress TrySaveOrLoadInSlot 3\nframes 30\n"
+            + "press MsgBoxUnit.ClickButton 1\nframes 300\nshow", dir);
         Assert.Contains("btnSaveLoadSlotBrief4: 序章", output);
-        Assert.Contains("cell 3: item 11 lv 1", output.Substring(output.LastIndexOf("state:")));
-        Assert.Contains("sentence: 我会好好锻造的。", output.Substring(output.LastIndexOf("state:")));
+        string loaded = output.Substring(output.LastIndexOf("state:"));
+        Assert.Contains("bagEnergyValue: 300/120", loaded);
+        Assert.Contains("cell 3: item 11 lv 1", loaded);
+        Assert.DoesNotContain("missionListText", loaded);
     }
 }

@@ -17,6 +17,7 @@ public class StoryTests
         Assert.Contains("sound: play soundList_story3(Clone)", output);
         Assert.Contains("storyParagraphStr: 孩子成了新的铁匠。", output);
         Assert.Contains("state: endinglist", output);
+        Assert.DoesNotContain("storyParagraphStr", output.Substring(output.LastIndexOf("state:")));
     }
 
     [Fact]
