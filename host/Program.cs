@@ -118,7 +118,8 @@ public class Program
             foreach (string part in parts) Get<GameObject>(panels, part).transform.parent = Get<GameObject>(panels, panel).transform;
         }
         Inside("infoPanel", "itemName", "itemLevel", "itemDesc", "itemEnergy", "itemProgressBar", "itemProgressValue");
-        Inside("playing", "bagEnergyValue", "bagExpValue", "bagLv", "bagCellBoardIconLayer", "playingPanelMission");
+        Inside("storyAccHint", "readRushHint");
+        Inside("playing", "storyAccHint", "bagEnergyValue", "bagExpValue", "bagLv", "bagCellBoardIconLayer", "playingPanelMission");
         foreach (GameObject label in Get<GameObject[]>(panels, "autoForgeTitle")) label.transform.parent = Get<GameObject>(panels, "playing").transform;
         Inside("pauseBack", "defaultReadSpeedStr");
         Inside("saveLoadTitle", "saveLoadTitleStr");
@@ -207,7 +208,8 @@ public class Program
     static void Show()
     {
         Console.WriteLine("state: " + GameStatus.CurrentSceneState);
-        foreach (GameObject go in Visible(canvas.gameObject))
+        List<GameObject> visible = Visible(canvas.gameObject).ToList();
+        foreach (GameObject go in visible)
         {
             string text = go.GetComponent<Text>()?.text;
             if (!string.IsNullOrEmpty(text)) Console.WriteLine(go.name + ": " + text.Replace("\n", " / "));
@@ -215,9 +217,12 @@ public class Program
         foreach (var label in GUI.labels) Console.WriteLine("bullet: " + label.text);
         if (GameSlot.dataBag != null)
             for (int i = 1; i <= 16; i++)
-                if (GameSlot.dataBag.GetItemOrderId(i) > 0)
+            {
+                ItemIconUnit icon = Get<ItemIconUnit[]>(panelList, "itemIconUnitList")[i - 1];
+                if (GameSlot.dataBag.GetItemOrderId(i) > 0 && visible.Contains(icon.gameObject))
                     Console.WriteLine("cell " + i + ": item " + GameSlot.dataBag.GetItemId(i) + " lv " + GameSlot.dataBag.itemLv[GameSlot.dataBag.GetItemOrderId(i) - 1]
-                        + " bar " + Get<GameObject>(Get<ItemIconUnit[]>(panelList, "itemIconUnitList")[i - 1], "progressBar").transform.localScale.x.ToString("0.##"));
+                        + " bar " + Get<GameObject>(icon, "progressBar").transform.localScale.x.ToString("0.##"));
+            }
         foreach (string s in AudioSource.log) Console.WriteLine("sound: " + s);
         AudioSource.log.Clear();
     }
