@@ -215,10 +215,11 @@ public class Program
             if (!string.IsNullOrEmpty(text)) Console.WriteLine(go.name + ": " + text.Replace("\n", " / "));
         }
         foreach (var label in GUI.labels) Console.WriteLine("bullet: " + label.text);
+        ItemIconUnit[] icons = Get<ItemIconUnit[]>(panelList, "itemIconUnitList");
         if (GameSlot.dataBag != null)
             for (int i = 1; i <= 16; i++)
             {
-                ItemIconUnit icon = Get<ItemIconUnit[]>(panelList, "itemIconUnitList")[i - 1];
+                ItemIconUnit icon = icons[i - 1];
                 if (GameSlot.dataBag.GetItemOrderId(i) > 0 && visible.Contains(icon.gameObject))
                     Console.WriteLine("cell " + i + ": item " + GameSlot.dataBag.GetItemId(i) + " lv " + GameSlot.dataBag.itemLv[GameSlot.dataBag.GetItemOrderId(i) - 1]
                         + " bar " + Get<GameObject>(icon, "progressBar").transform.localScale.x.ToString("0.##"));
