@@ -81,10 +81,12 @@ public class CODayNight : MonoBehaviour
     void CheckNewDayNightTime()
     {
         // The instant path replaces t directly, so the sky jumps instead of sweeping through the
-        // hours between.
+        // hours between. A ramp still running is stopped, so it does not carry t on to its old
+        // target.
         if (GameSlot.instantTimeChange)
         {
             GameSlot.instantTimeChange = false;
+            StopCoroutine("ChangeT");
             // For example, a request of 6500 becomes t = 6.5.
             t = GameSlot.newDayNightTime * 0.001f;
             GameSlot.newDayNightTime = 99999;

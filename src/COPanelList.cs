@@ -1543,7 +1543,7 @@ public class COPanelList : MonoBehaviour
                         }
 
                     }
-                    else if (hasClickDown && GameSlot.current_mss.IsOpenThrow)
+                    else if (hasClickDown && GameSlot.current_mss.IsOpenThrow && GameSlot.dataBag.GetItemOrderId(startPositionId) > 0)
                     {
                         // Throw: the entry leaves all four lists and is recorded in
                         // manualThrowOutItem as (item id, level). It is then queued as (cell, item

@@ -421,12 +421,13 @@ public class DataBag
     }
     /// <summary>
     /// Removes the first match that HasItem finds and returns the freed slot position, or 0 when
-    /// nothing matched.
+    /// nothing matched. The 1 that HasItem returns as a flag, for a pseudo id or for an absent
+    /// item under a negative level, points at no item and removes nothing.
     /// </summary>
     public int RemoveItemBySystem(int id, int lv)
     {
         int num = HasItem(id, lv);
-        if (num > 0)
+        if (num > 0 && id > 0 && HasItem(id, 1) > 0)
         {
             int result = itemPosition[num - 1];
             itemId.RemoveAt(num - 1);

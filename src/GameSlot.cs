@@ -313,8 +313,8 @@ public class GameSlot
 		get
 		{
 			// Integer division happens before the float scaling, which keeps two decimals. For
-			// example, 10 knots gives 10*10000/366 = 273, then 273*0.01 = 2.73, shown as "2.73%".
-			return (float)(GameSlot.KnotReachCount * 10000 / 366) * 0.01f + "%";
+			// example, 10 knots gives 10*10000/45 = 2222, then 2222*0.01 = 22.22, shown as "22.22%".
+			return (float)(GameSlot.KnotReachCount * 10000 / GameSlot.knotCountExceptPrologue) * 0.01f + "%";
 		}
 	}
 

@@ -142,6 +142,8 @@ public class ItemIconUnit : MonoBehaviour
 		if (curItemId == 0)
 		{
 			itemId = 0;
+			StopCoroutine("addItem");
+			StopCoroutine("changeItem");
 			// 图标面板消失
 			itemIcon.transform.localScale = new Vector3(0,0,1);
 			// An empty slot is hidden at once, without shrinking, and its level text and bar are
@@ -180,6 +182,8 @@ public class ItemIconUnit : MonoBehaviour
 		{
 			itemId = 0;
 			// 停止协程，有可能上一个物品正处于准备变大的过程里
+			StopCoroutine("addItem");
+			StopCoroutine("changeItem");
 			StopCoroutine("removeItem");
 			// itemId is cleared before the shrink, so a later call sees an empty slot and grows in
 			// rather than swapping.

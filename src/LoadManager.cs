@@ -151,9 +151,9 @@ public class LoadManager : MonoBehaviour
                 {
                     // After an XML parse failure the first character is dropped and parsing is
                     // tried once more, so text with one unwanted leading character, such as a byte
-                    // order mark, still loads. A second failure shows the exception message on
-                    // screen.
-                    MapDataLib.Load(text.Remove(0, 1));
+                    // order mark, still loads. A second failure, or an empty file, shows the
+                    // exception message on screen.
+                    MapDataLib.Load(text.Remove(0, Mathf.Min(1, text.Length)));
                     print("map 2nd success");
 
                     if (MapDataLib.errorId > 0)

@@ -288,9 +288,11 @@ public class MapDataItem
                     //如果已经是最小级了就退出循环，而且progress设为0
                     if (lv <= 1)
                     {
-                        // Breaking down past level 1 leaves the item at level 0.
+                        // Breaking down past level 1 leaves the item at level 0, with nothing
+                        // left to take.
                         lv = 0;
                         progress = 0;
+                        forgeAtk = 0;
                         break;
                     }
                     // Emptying a level costs progress + 1; the extra 1 steps into the level below,

@@ -20,6 +20,7 @@ public class MapDataLib
 
     public static void Load(string dataStr)
     {
+        errorId = 0;
         XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.LoadXml(dataStr);
 

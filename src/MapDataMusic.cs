@@ -14,7 +14,7 @@ public class MapDataMusic
     public int musicBoxNum;
     /// <summary>
     /// Holds the 1-based number of the box being parsed. It is reset to 0 only once every box
-    /// succeeds, so a nonzero value after loading names the box that threw.
+    /// succeeds, so a nonzero value after loading names the box that threw (1 for malformed text).
     /// </summary>
     public int errorId = 0;
     public List<float[]> volume = new List<float[]>();
@@ -38,6 +38,8 @@ public class MapDataMusic
         musicInfoId.Clear();
         try
         {
+            // Malformed text fails as box 1, so the failure is not taken for an empty success.
+            errorId = 1;
             xdom1.LoadXml(str1);
 
             XmlDocument xdom2 = new XmlDocument();

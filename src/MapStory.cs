@@ -24,6 +24,7 @@ public class MapStory
     {
         sentences.Clear();
         partStartId.Clear();
+        errorId = 0;
     }
 
     public static void Load()
@@ -172,8 +173,9 @@ public class MapStory
     }
 
     /// <summary>
-    /// Returns the order id, within the part reached, of the sentence where the walk stops. On any
-    /// exception it sets readWrongStory and returns 1, and bag changes already made stay in place.
+    /// Returns the order id, within the part reached, of the sentence where the walk stops, and
+    /// sets GameSlot's current part to that part. On any exception it sets readWrongStory and
+    /// returns 1, and bag changes already made stay in place.
     /// </summary>
     public static int GetFirstMissionId(int part1, int part2, int orderId =1)
     {
@@ -198,6 +200,8 @@ public class MapStory
                         GameSlot.toChangeFromPlayingToStory = true;
                     }
 
+                    GameSlot.currentStoryPartLarge = part1;
+                    GameSlot.currentStoryPartSmall = part2;
                     return orderId;
                 }
 
@@ -272,7 +276,9 @@ public class MapStory
                     }
                 }
 
-                if (sentences[startNum - 1 + orderId - 1].caseItemIdList.Count > 0)
+                // After a put-in jump orderId is 0 and the new part's sentences come next, so no
+                // case is read.
+                if (orderId > 0 && sentences[startNum - 1 + orderId - 1].caseItemIdList.Count > 0)
                 {
                     // Holding any group of case items sends the walk to toPart[0]; otherwise it
                     // takes toPart[1].
@@ -303,13 +309,18 @@ public class MapStory
 
             }
 
+            GameSlot.currentStoryPartLarge = part1;
+            GameSlot.currentStoryPartSmall = part2;
             return orderId;
             
         }
         catch { }
 
         GameSlot.readWrongStory = true;
-        startNum = partStartId[1][0];
+        if (partStartId.Count > 1)
+        {
+            startNum = partStartId[1][0];
+        }
         return 1;
     }
 }

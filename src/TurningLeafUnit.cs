@@ -91,14 +91,14 @@ public class TurningLeafUnit : MonoBehaviour
         mode = leafTurningType;
         startPosition = transform.localPosition;
         // Positions within 2 units of the origin start at angle 0, which also avoids dividing by a
-        // near-zero magnitude.
+        // near-zero magnitude; others start at their own angle around the origin, in radians.
         if (transform.localPosition.magnitude < 200 * 0.01f)
         {
             rotation = 0;
         }
         else
         {
-            rotation = Mathf.Acos(transform.localPosition.x / transform.localPosition.magnitude) / Mathf.PI * 180;
+            rotation = Mathf.Sign(transform.localPosition.y) * Mathf.Acos(transform.localPosition.x / transform.localPosition.magnitude);
         }
     }
 

@@ -8,13 +8,14 @@ public class BagTests
     public void ClickOpensTheInfoPanelDragMergesAndDragOutThrows()
     {
         string output = Play.Run(Play.ToMission + "click 330 570\nframes 30\nshow\npress CloseInfoPanel\nframes 100\n"
-            + "drag 210 570 330 570\nframes 100\nshow\ndrag 90 570 270 100\nframes 100\nshow");
+            + "drag 210 570 330 570\nframes 100\nshow\ndrag 90 570 270 100\nframes 100\nshow\ndrag 450 210 270 100\nframes 10");
         Assert.Contains("state: playing_infopanel", output);
         Assert.Contains("itemName: 剑", output);
         string merged = output.Substring(output.IndexOf("state: playing\n", output.IndexOf("itemName: 剑")));
         Assert.DoesNotContain("cell 2:", merged);
         Assert.Contains("cell 1: item 1 lv 1", merged.Substring(0, merged.IndexOf("state:", 5)));
         Assert.DoesNotContain("cell 1: item 1 lv", After(output, "state:"));
+        Assert.DoesNotContain("error:", output);
     }
 
     [Fact]

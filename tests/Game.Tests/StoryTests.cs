@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class StoryTests
@@ -18,6 +19,17 @@ public class StoryTests
         Assert.Contains("storyParagraphStr: 孩子成了新的铁匠。", output);
         Assert.Contains("state: endinglist", output);
         Assert.DoesNotContain("storyParagraphStr", output.Substring(output.LastIndexOf("state:")));
+    }
+
+    [Fact]
+    public void TakingOutAnAbsentItemBelowALevelLeavesTheBag()
+    {
+        string dir = Play.NewDataDir();
+        string story = Path.Combine(dir, "StreamingAssets", "chinese_story.txt");
+        File.WriteAllText(story, File.ReadAllText(story).Replace("森林里越来越暗了。,20,500,,,,", "森林里越来越暗了。,20,500,,,5,-2"));
+        string output = Play.Run(Play.ToMission + "show", dir);
+        Assert.Contains("missionListText: 锻造一把2级的剑", output);
+        Assert.Contains("cell 1: item 1 lv 1", output);
     }
 
     [Fact]

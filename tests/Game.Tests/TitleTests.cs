@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class TitleTests
@@ -44,6 +45,7 @@ public class TitleTests
         string output = Play.Run(Play.ToTitle + "press OpenEndingList\nframes 120\npress OpenEndingListMoreInfoPanel\nframes 60\nshow\n"
             + "press CloseEndingListMoreInfoPanel\nframes 60\npress TryStartGameFromKnot 2\nframes 10\nshow\npress MsgBoxUnit.ClickButton 1\nframes 300\nshow\n", dir);
         Assert.Contains("state: endinglist_moreinfo", output);
+        Assert.Contains("moreCompletePct: 2.22%", output);
         Assert.Contains("content: 本段剧情之初开始", output);
         Assert.Contains("sentence: 森林里越来越暗了。", output);
 
@@ -52,6 +54,29 @@ public class TitleTests
         Assert.Contains("content: 是否清空剧情进度？", output);
         Assert.Contains("content: 存档已全部清空", output);
         Assert.Contains("btnSaveLoadSlotBrief1: 空存档", output);
+    }
+
+    [Fact]
+    public void StartAtTheSwitchMissionFollowsTheWalksJumps()
+    {
+        // Knot 1 alone: a bubble whose 15 items overflow the bag jumps to part 3, whose sentence
+        // before it has a case jumping to part 4. Aimed at a part that is not there, the walk ends
+        // in the damaged-save notice.
+        const string ones = "1&1&1&1&1&1&1&1&1&1&1&1&1&1&1", head = "#FFFFFF,#402010,#000000,";
+        string story = string.Join("\r\n", "1,1,1,0,0,-1,0,1,0," + head + "甲,一,20,500," + ones + "," + ones + ",,,,,1,3,0,0,0,22233",
+            "1,1,3,1,0,0,0,1,0," + head + ",二,20,500,,,,,,,0,0,0,0,0,22233", "1,2,1,0,0,-1,0,1,0," + head + "甲,三,20,500,,,,,1,1,1,4,1,4,0,22233",
+            "1,3,1,0,0,-1,0,1,0," + head + "甲,七,20,500,,,,,,,0,0,0,0,0,22233", "1,3,3,1,0,0,0,1,0," + head + ",四,20,500,,,,,,,0,0,0,0,0,22233",
+            "1,4,1,0,0,-1,0,1,0," + head + "甲,五,20,500,,,,,,,0,0,0,0,0,22233", "1,4,3,1,0,0,0,1,0," + head + ",六,20,500,,,,,,,0,0,0,0,0,22233", "");
+        const string start = Play.ToTitle + "press OpenEndingList\nframes 120\npress TryStartGameFromKnot 1\nframes 10\npress MsgBoxUnit.ClickButton 2\nframes 300\nshow";
+        string dir = Play.NewDataDir();
+        File.WriteAllText(Path.Combine(dir, "StreamingAssets", "chinese_story.txt"), story);
+        string output = Play.Run(start, dir);
+        Assert.Contains("storyParagraphStr: 四", output);
+
+        File.WriteAllText(Path.Combine(dir, "StreamingAssets", "chinese_story.txt"), story.Replace(",1,3,0,0,", ",1,9,0,0,"));
+        output = Play.Run(start, dir);
+        Assert.Contains("state: playing\n", output);
+        Assert.Contains("bullet: 存档损坏！已清空！", output);
     }
 
     [Fact]
