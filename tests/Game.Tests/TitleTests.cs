@@ -68,12 +68,12 @@ public class TitleTests
             "1,3,1,0,0,-1,0,1,0," + head + "甲,七,20,500,,,,,,,0,0,0,0,0,22233", "1,3,3,1,0,0,0,1,0," + head + ",四,20,500,,,,,,,0,0,0,0,0,22233",
             "1,4,1,0,0,-1,0,1,0," + head + "甲,五,20,500,,,,,,,0,0,0,0,0,22233", "1,4,3,1,0,0,0,1,0," + head + ",六,20,500,,,,,,,0,0,0,0,0,22233", "");
         const string start = Play.ToTitle + "press OpenEndingList\nframes 120\npress TryStartGameFromKnot 1\nframes 10\npress MsgBoxUnit.ClickButton 2\nframes 300\nshow";
-        string dir = Play.NewDataDir();
-        File.WriteAllText(Path.Combine(dir, "StreamingAssets", "chinese_story.txt"), story);
+        string dir = Play.NewDataDir(), path = Path.Combine(dir, "StreamingAssets", "chinese_story.txt");
+        File.WriteAllText(path, story);
         string output = Play.Run(start, dir);
         Assert.Contains("storyParagraphStr: 四", output);
 
-        File.WriteAllText(Path.Combine(dir, "StreamingAssets", "chinese_story.txt"), story.Replace(",1,3,0,0,", ",1,9,0,0,"));
+        File.WriteAllText(path, story.Replace(",1,3,0,0,", ",1,9,0,0,"));
         output = Play.Run(start, dir);
         Assert.Contains("state: playing\n", output);
         Assert.Contains("bullet: 存档损坏！已清空！", output);
