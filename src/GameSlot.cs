@@ -50,9 +50,8 @@ public class GameSlot
 	{
 		get
 		{
-			bool flag = GameSlot.titleDayNightTime < 0f;
 			float result;
-			if (flag)
+			if (GameSlot.titleDayNightTime < 0f)
 			{
 				result = GameSlot.titleDayNightTime + 24f;
 			}
@@ -72,9 +71,8 @@ public class GameSlot
 	{
 		get
 		{
-			bool flag = GameSlot.MissionListCount == 0 && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0;
 			float result;
-			if (flag)
+			if (GameSlot.MissionListCount == 0 && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0)
 			{
 				result = GameSlot.playerReadRushPower;
 			}
@@ -95,23 +93,20 @@ public class GameSlot
 	{
 		get
 		{
-			bool flag = GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f;
 			string result;
-			if (flag)
+			if (GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f)
 			{
 				result = "1倍速";
 			}
 			else
 			{
-				bool flag2 = GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f;
-				if (flag2)
+				if (GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f)
 				{
 					result = "2倍速";
 				}
 				else
 				{
-					bool flag3 = GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f;
-					if (flag3)
+					if (GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f)
 					{
 						result = "3倍速";
 					}
@@ -132,22 +127,19 @@ public class GameSlot
 	/// </summary>
 	public static void SwitchDefaultReadSpeed()
 	{
-		bool flag = GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f;
-		if (flag)
+		if (GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f)
 		{
 			GameSlot.defaultReadSpeed = 0.25f;
 		}
 		else
 		{
-			bool flag2 = GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f;
-			if (flag2)
+			if (GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f)
 			{
 				GameSlot.defaultReadSpeed = 0.5f;
 			}
 			else
 			{
-				bool flag3 = GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f;
-				if (flag3)
+				if (GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f)
 				{
 					GameSlot.defaultReadSpeed = 0f;
 				}
@@ -185,9 +177,8 @@ public class GameSlot
 	{
 		get
 		{
-			bool flag = GameSlot.isManualRead;
 			string result;
-			if (flag)
+			if (GameSlot.isManualRead)
 			{
 				result = "手动";
 			}
@@ -223,26 +214,22 @@ public class GameSlot
 	{
 		GameSlot.cheatCodeList.Add(n);
 		Debug.Log("current cheat code = " + GameSlot.CurrentCheatCode);
-		bool flag = GameSlot.cheatCodeList.Count > 4;
-		if (flag)
+		if (GameSlot.cheatCodeList.Count > 4)
 		{
 			GameSlot.cheatCodeList.RemoveAt(0);
 		}
 		// Codes are checked only once four digits are stored. A matching code fires every time a
 		// fourth digit completes it, and the list is not cleared afterward.
-		bool flag2 = GameSlot.cheatCodeList.Count < 4;
-		if (!flag2)
+		if (GameSlot.cheatCodeList.Count >= 4)
 		{
-			bool flag3 = GameSlot.CurrentCheatCode == "1234";
-			if (flag3)
+			if (GameSlot.CurrentCheatCode == "1234")
 			{
 				GameSlot.FullStoryKnots();
 				GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——记忆解放！", "所有剧情节点被激活了！", 0));
 			}
 			else
 			{
-				bool flag4 = GameSlot.CurrentCheatCode == "1122";
-				if (flag4)
+				if (GameSlot.CurrentCheatCode == "1122")
 				{
 					// The bag level is 1-based, so the energy cap for level L is read from index
 					// L-1.
@@ -251,13 +238,11 @@ public class GameSlot
 				}
 				else
 				{
-					bool flag5 = GameSlot.CurrentCheatCode == "3311";
-					if (flag5)
+					if (GameSlot.CurrentCheatCode == "3311")
 					{
 						// The level is raised only while below 30, so the code cannot push it past
 						// 30. The message box is queued either way.
-						bool flag6 = GameSlot.dataBag.bagLevel < 30;
-						if (flag6)
+						if (GameSlot.dataBag.bagLevel < 30)
 						{
 							GameSlot.dataBag.bagLevel++;
 						}
@@ -298,8 +283,7 @@ public class GameSlot
 			int num = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
-				if (flag)
+				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
 				{
 					num++;
 				}
@@ -329,8 +313,7 @@ public class GameSlot
 			int num = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1;
-				if (flag)
+				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1)
 				{
 					num++;
 				}
@@ -346,8 +329,7 @@ public class GameSlot
 			int num = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2;
-				if (flag)
+				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2)
 				{
 					num++;
 				}
@@ -363,8 +345,7 @@ public class GameSlot
 			int num = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3;
-				if (flag)
+				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3)
 				{
 					num++;
 				}
@@ -382,13 +363,11 @@ public class GameSlot
 		get
 		{
 			string text = "" + GameSlot.NormalEndingGotCount;
-			bool flag = GameSlot.EggEndingGotCount > 0;
-			if (flag)
+			if (GameSlot.EggEndingGotCount > 0)
 			{
 				text = text + "+" + GameSlot.EggEndingGotCount;
 			}
-			bool flag2 = GameSlot.BigEndingGotCount > 0;
-			if (flag2)
+			if (GameSlot.BigEndingGotCount > 0)
 			{
 				text = text + "+" + GameSlot.BigEndingGotCount;
 			}
@@ -407,11 +386,9 @@ public class GameSlot
 			int num = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
-				if (flag)
+				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
 				{
-					bool flag2 = MapDataLib.storyKnot.endingType[i - 1] == 0 || MapDataLib.storyKnot.endingType[i - 1] == 3;
-					if (flag2)
+					if (MapDataLib.storyKnot.endingType[i - 1] == 0 || MapDataLib.storyKnot.endingType[i - 1] == 3)
 					{
 						num++;
 					}
@@ -467,15 +444,13 @@ public class GameSlot
 		}
 		// Only ManualClear and ClearAfterWrongData queue a message box. The newApp case resets
 		// silently.
-		bool flag = type == ClearStoryKnotsType.ManualClear;
-		if (flag)
+		if (type == ClearStoryKnotsType.ManualClear)
 		{
 			GameSlot.newMsgBoxList.Add(new MsgBox("完毕", "存档已全部清空", 0));
 		}
 		else
 		{
-			bool flag2 = type == ClearStoryKnotsType.ClearAfterWrongData;
-			if (flag2)
+			if (type == ClearStoryKnotsType.ClearAfterWrongData)
 			{
 				GameSlot.newMsgBoxList.Add(new MsgBox("存档解析错误", "存档已全部重置", 0));
 			}
@@ -493,8 +468,7 @@ public class GameSlot
 		GameSlot.hasCompleteStoryKnot = "t";
 		for (int i = 1; i <= 45; i++)
 		{
-			bool flag = GameSlot.hasReachedStoryKnot[i - 1] == 't';
-			if (flag)
+			if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
 			{
 				GameSlot.hasCompleteStoryKnot += "t";
 			}
@@ -529,8 +503,7 @@ public class GameSlot
 	/// </summary>
 	public static void LoadGlobalSlot()
 	{
-		bool flag = PlayerPrefs.HasKey("hasReachedStoryKnot");
-		if (flag)
+		if (PlayerPrefs.HasKey("hasReachedStoryKnot"))
 		{
 			try
 			{
@@ -538,8 +511,7 @@ public class GameSlot
 				// A stored string shorter than 46 is padded with 'f'. For example, a 40-character
 				// string gets 6 'f' appended, so the 46-character indexing elsewhere keeps
 				// working.
-				bool flag2 = GameSlot.hasReachedStoryKnot.Length < 46;
-				if (flag2)
+				if (GameSlot.hasReachedStoryKnot.Length < 46)
 				{
 					for (int i = GameSlot.hasReachedStoryKnot.Length + 1; i <= 46; i++)
 					{
@@ -559,16 +531,14 @@ public class GameSlot
 			GameSlot.ClearStoryKnots(ClearStoryKnotsType.newApp);
 			Debug.Log("no knot slot");
 		}
-		bool flag3 = PlayerPrefs.HasKey("hasCompleteStoryKnot");
-		if (flag3)
+		if (PlayerPrefs.HasKey("hasCompleteStoryKnot"))
 		{
 			try
 			{
 				GameSlot.hasCompleteStoryKnot = PlayerPrefs.GetString("hasCompleteStoryKnot");
 				// When the lengths differ, the complete string is rebuilt from the reached string
 				// rather than trusted.
-				bool flag4 = GameSlot.hasCompleteStoryKnot.Length != GameSlot.hasReachedStoryKnot.Length;
-				if (flag4)
+				if (GameSlot.hasCompleteStoryKnot.Length != GameSlot.hasReachedStoryKnot.Length)
 				{
 					GameSlot.FixCompleteKnots();
 				}
@@ -582,8 +552,7 @@ public class GameSlot
 		{
 			GameSlot.FixCompleteKnots();
 		}
-		bool flag5 = PlayerPrefs.HasKey("totalPlayingTime");
-		if (flag5)
+		if (PlayerPrefs.HasKey("totalPlayingTime"))
 		{
 			try
 			{
@@ -603,8 +572,7 @@ public class GameSlot
 			GameSlot.totalPlayingTime = 0f;
 			Debug.Log("no total playing time");
 		}
-		bool flag6 = PlayerPrefs.HasKey("currentRoundPlayingTime");
-		if (flag6)
+		if (PlayerPrefs.HasKey("currentRoundPlayingTime"))
 		{
 			try
 			{
@@ -630,8 +598,7 @@ public class GameSlot
 	/// </summary>
 	public static void LoadSingleSlot(int id = 0)
 	{
-		bool flag = PlayerPrefs.HasKey("ProgressSlotStr_" + id);
-		if (flag)
+		if (PlayerPrefs.HasKey("ProgressSlotStr_" + id))
 		{
 			try
 			{
@@ -677,9 +644,8 @@ public class GameSlot
 	/// </summary>
 	public static string GetSlotBriefStr(int id = 0)
 	{
-		bool flag = PlayerPrefs.HasKey("ProgressSlotStr_" + id);
 		string result;
-		if (flag)
+		if (PlayerPrefs.HasKey("ProgressSlotStr_" + id))
 		{
 			result = GameSlot.GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
 		}
@@ -702,8 +668,7 @@ public class GameSlot
 		PlayerPrefs.SetString("hasCompleteStoryKnot", GameSlot.hasCompleteStoryKnot);
 		PlayerPrefs.SetInt("totalPlayingTime", Mathf.FloorToInt(GameSlot.totalPlayingTime));
 		PlayerPrefs.SetInt("currentRoundPlayingTime", Mathf.FloorToInt(GameSlot.currentRoundPlayingTime));
-		bool flag = id > 0;
-		if (flag)
+		if (id > 0)
 		{
 			GameSlot.newMsgBoxList.Add(new MsgBox("存档成功", "现在时刻：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm"), 0));
 		}
@@ -900,25 +865,22 @@ public class GameSlot
 			string text = "";
 			string text2 = "";
 			string text3 = "";
-			bool flag = GameSlot.historySentenceList.Count == 0;
 			string result;
-			if (flag)
+			if (GameSlot.historySentenceList.Count == 0)
 			{
 				result = "暂无历史消息";
 			}
 			else
 			{
 				text2 = GameSlot.historySpeakerList[0];
-				bool flag2 = GameSlot.historySpeakerList[0] != "";
-				if (flag2)
+				if (GameSlot.historySpeakerList[0] != "")
 				{
 					text = text + GameSlot.historySpeakerList[0] + "\n";
 				}
 				text3 += GameSlot.historySentenceList[0];
 				// Lines with no speaker each end with their own newline and are not passed through
 				// turnToLines.
-				bool flag3 = GameSlot.historySpeakerList[0] == "";
-				if (flag3)
+				if (GameSlot.historySpeakerList[0] == "")
 				{
 					text3 += "\n";
 				}
@@ -926,13 +888,11 @@ public class GameSlot
 				{
 					// A new group starts when the speaker changes or the large knot changes. So
 					// the same speaker in a new knot still gets a fresh header.
-					bool flag4 = GameSlot.historySpeakerList[i - 1] != text2 || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2];
-					if (flag4)
+					if (GameSlot.historySpeakerList[i - 1] != text2 || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2])
 					{
 						// text2 still holds the previous group's speaker here, so the finished
 						// group is formatted by its own speaker, not the new one.
-						bool flag5 = text2 != "";
-						if (flag5)
+						if (text2 != "")
 						{
 							text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
 						}
@@ -941,22 +901,19 @@ public class GameSlot
 							text = text + text3 + "\n\n";
 						}
 						text3 = "";
-						bool flag6 = GameSlot.historySpeakerList[i - 1] != "";
-						if (flag6)
+						if (GameSlot.historySpeakerList[i - 1] != "")
 						{
 							text = text + GameSlot.historySpeakerList[i - 1] + "\n";
 						}
 					}
 					text3 += GameSlot.historySentenceList[i - 1];
-					bool flag7 = GameSlot.historySpeakerList[i - 1] == "";
-					if (flag7)
+					if (GameSlot.historySpeakerList[i - 1] == "")
 					{
 						text3 += "\n";
 					}
 					text2 = GameSlot.historySpeakerList[i - 1];
 				}
-				bool flag8 = text2 != "";
-				if (flag8)
+				if (text2 != "")
 				{
 					text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
 				}
@@ -979,18 +936,15 @@ public class GameSlot
 		GameSlot.historyLargeKnot.Add(largeKnot);
 		GameSlot.historySpeakerList.Add(newStrSpeaker);
 		GameSlot.historySentenceList.Add(newStrSentence);
-		bool flag = GameSlot.historyLargeKnot.Count > 255;
-		if (flag)
+		if (GameSlot.historyLargeKnot.Count > 255)
 		{
 			GameSlot.historyLargeKnot.RemoveAt(0);
 		}
-		bool flag2 = GameSlot.historySpeakerList.Count > 255;
-		if (flag2)
+		if (GameSlot.historySpeakerList.Count > 255)
 		{
 			GameSlot.historySpeakerList.RemoveAt(0);
 		}
-		bool flag3 = GameSlot.historySentenceList.Count > 255;
-		if (flag3)
+		if (GameSlot.historySentenceList.Count > 255)
 		{
 			GameSlot.historySentenceList.RemoveAt(0);
 		}
@@ -1004,16 +958,14 @@ public class GameSlot
 	/// </summary>
 	public static void ChangeMissionList(MapStorySentence mss, int removeId)
 	{
-		bool flag = removeId > 0;
-		if (flag)
+		if (removeId > 0)
 		{
 			GameSlot.toShowMissionList.RemoveAt(removeId - 1);
 		}
 		else
 		{
 			GameSlot.toShowMissionList.Add(mss);
-			bool flag2 = mss.msAfterSpeed == 0;
-			if (flag2)
+			if (mss.msAfterSpeed == 0)
 			{
 				GameSlot.missionCompleteCheckCD = 100000000f;
 			}
@@ -1031,9 +983,8 @@ public class GameSlot
 	/// </summary>
 	public static string GetMissionListStr()
 	{
-		bool flag = GameSlot.toShowMissionList.Count == 0;
 		string result;
-		if (flag)
+		if (GameSlot.toShowMissionList.Count == 0)
 		{
 			result = "";
 		}
@@ -1070,8 +1021,7 @@ public class GameSlot
 	{
 		for (int i = 1; i <= itemIdOrList.Count; i++)
 		{
-			bool flag = GameSlot.HasThrownLegalItemAndList(itemIdOrList[i - 1], itemLvOrList[i - 1]);
-			if (flag)
+			if (GameSlot.HasThrownLegalItemAndList(itemIdOrList[i - 1], itemLvOrList[i - 1]))
 			{
 				return true;
 			}
@@ -1086,8 +1036,7 @@ public class GameSlot
 	{
 		for (int i = 1; i <= itemIdAndList.Count; i++)
 		{
-			bool flag = !GameSlot.HasThrownLegalItem(itemIdAndList[i - 1], itemLvAndList[i - 1]);
-			if (flag)
+			if (!GameSlot.HasThrownLegalItem(itemIdAndList[i - 1], itemLvAndList[i - 1]))
 			{
 				return false;
 			}
@@ -1103,11 +1052,9 @@ public class GameSlot
 	{
 		for (int i = 1; i <= GameSlot.manualThrowOutItem.Count; i++)
 		{
-			bool flag = GameSlot.manualThrowOutItem[i - 1].x == itemId;
-			if (flag)
+			if (GameSlot.manualThrowOutItem[i - 1].x == itemId)
 			{
-				bool flag2 = GameSlot.manualThrowOutItem[i - 1].y >= itemLv;
-				if (flag2)
+				if (GameSlot.manualThrowOutItem[i - 1].y >= itemLv)
 				{
 					return true;
 				}
@@ -1125,16 +1072,13 @@ public class GameSlot
 	/// </summary>
 	public static void CheckMissionComplete()
 	{
-		bool flag = GameSlot.hasCompleteMissionShowing && GameSlot.toShowMissionList.Count > 0;
-		if (flag)
+		if (GameSlot.hasCompleteMissionShowing && GameSlot.toShowMissionList.Count > 0)
 		{
-			bool flag2 = GameSlot.missionCompleteCheckCD < 99999f;
-			if (flag2)
+			if (GameSlot.missionCompleteCheckCD < 99999f)
 			{
 				GameSlot.missionCompleteCheckCD -= Time.deltaTime;
 			}
-			bool flag3 = GameSlot.missionCompleteCheckCD <= 0f;
-			if (flag3)
+			if (GameSlot.missionCompleteCheckCD <= 0f)
 			{
 				Vector2Int vector2Int = GameSlot.toShowMissionList[0].toPart[1];
 				GameSlot.toShowMissionList.Clear();
@@ -1153,8 +1097,7 @@ public class GameSlot
 					// Only missions that have a failure branch can fail early. They fail when the
 					// bag has no chance of ever producing the required items. The loop stops after
 					// one failure.
-					bool flag4 = GameSlot.toShowMissionList[i - 1].toPart[1].x > 0 && !GameSlot.dataBag.HasProbToHasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList);
-					if (flag4)
+					if (GameSlot.toShowMissionList[i - 1].toPart[1].x > 0 && !GameSlot.dataBag.HasProbToHasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList))
 					{
 						GameSlot.missionFailedToShow = true;
 						GameSlot.missionListChanged = true;
@@ -1167,11 +1110,9 @@ public class GameSlot
 					}
 					// Missions with bag-item conditions are tested on current bag contents.
 					// Missions without them fall through to the thrown-item test.
-					bool flag5 = GameSlot.toShowMissionList[i - 1].caseItemIdList.Count > 0;
-					if (flag5)
+					if (GameSlot.toShowMissionList[i - 1].caseItemIdList.Count > 0)
 					{
-						bool flag6 = GameSlot.dataBag.HasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList) > 0;
-						if (flag6)
+						if (GameSlot.dataBag.HasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList) > 0)
 						{
 							GameSlot.missionCheckedToShow = true;
 							GameSlot.missionListChanged = true;
@@ -1183,8 +1124,7 @@ public class GameSlot
 					}
 					else
 					{
-						bool flag7 = GameSlot.toShowMissionList[i - 1].getOutItemIdList.Count > 0 && GameSlot.HasThrownLegalItemOrList(GameSlot.toShowMissionList[i - 1].getOutItemIdList, GameSlot.toShowMissionList[i - 1].getOutItemLvList);
-						if (flag7)
+						if (GameSlot.toShowMissionList[i - 1].getOutItemIdList.Count > 0 && GameSlot.HasThrownLegalItemOrList(GameSlot.toShowMissionList[i - 1].getOutItemIdList, GameSlot.toShowMissionList[i - 1].getOutItemLvList))
 						{
 							// Thrown items are cleared once they complete a mission, so they can't
 							// satisfy a later one too.
@@ -1215,8 +1155,7 @@ public class GameSlot
 		GameSlot.current_mss = MapStory.GetSentence(GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId);
 		// The flag is checked after current_mss is loaded, and the reset position (2/1/1) is used
 		// only from the next call on.
-		bool readWrongStory = GameSlot.readWrongStory;
-		if (readWrongStory)
+		if (GameSlot.readWrongStory)
 		{
 			GameSlot.readWrongStory = false;
 			GameStatus.printErrorInfoBullet("存档损坏！已清空！");
@@ -1229,26 +1168,22 @@ public class GameSlot
 		}
 		// The day/night target is pushed only when it changes, so lines that share a time don't
 		// restart the transition.
-		bool flag = GameSlot.current_mss.targetDayNightTime != GameSlot.oldDayNightTime;
-		if (flag)
+		if (GameSlot.current_mss.targetDayNightTime != GameSlot.oldDayNightTime)
 		{
 			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
 			GameSlot.oldDayNightTime = GameSlot.current_mss.targetDayNightTime;
 		}
-		bool flag2 = GameSlot.current_mss.sentenceType != 2;
-		if (flag2)
+		if (GameSlot.current_mss.sentenceType != 2)
 		{
 			GameSlot.AddHistorySentence(GameSlot.current_mss.largePartId, GameSlot.current_mss.speaker, GameSlot.ReplaceSentence(GameSlot.current_mss.sentence));
 		}
-		bool flag3 = GameSlot.current_mss.sentenceType == 4 && GameSlot.current_mss.getOutItemIdList.Count > 0;
-		if (flag3)
+		if (GameSlot.current_mss.sentenceType == 4 && GameSlot.current_mss.getOutItemIdList.Count > 0)
 		{
 			// Type-4 lines that ask for thrown items clear earlier throws, so only throws made
 			// after the request count.
 			GameSlot.manualThrowOutItem.Clear();
 		}
-		bool flag4 = GameSlot.current_mss.sentenceType == 3 && GameSlot.current_mss.speaker != "";
-		if (flag4)
+		if (GameSlot.current_mss.sentenceType == 3 && GameSlot.current_mss.speaker != "")
 		{
 			// For type 3 with a speaker, the text time follows the speaker string's length. For
 			// example, speed 50 and a 20-character string give 0.05*20 = 1.0 s. Adding
@@ -1258,8 +1193,7 @@ public class GameSlot
 		}
 		else
 		{
-			bool flag5 = GameSlot.current_mss.sentenceType == 5;
-			if (flag5)
+			if (GameSlot.current_mss.sentenceType == 5)
 			{
 				GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
 				// Type 5 waits one second longer than the general case. With the same numbers as
@@ -1273,8 +1207,7 @@ public class GameSlot
 			}
 		}
 		GameSlot.justEndOfPart = GameSlot.current_mss.isEndSentence;
-		bool flag6 = GameSlot.current_mss.soundId > 0;
-		if (flag6)
+		if (GameSlot.current_mss.soundId > 0)
 		{
 			GameSound.PlayStorySound(GameSlot.current_mss.soundId);
 		}
@@ -1282,8 +1215,7 @@ public class GameSlot
 		// When a loaded slot parked a countdown, that value is used and the difference is kept.
 		// For example, computed 2.5 and saved 1.2 give a delta of 1.3 and a wait of 1.2. The
 		// sentinel is then reset, so this happens only once.
-		bool flag7 = GameSlot.slotSaved_waitSentenceCD > -99998f;
-		if (flag7)
+		if (GameSlot.slotSaved_waitSentenceCD > -99998f)
 		{
 			GameSlot.waitSentenceCDDelta = GameSlot.waitSentenceCD - GameSlot.slotSaved_waitSentenceCD;
 			GameSlot.waitSentenceCD = GameSlot.slotSaved_waitSentenceCD;
@@ -1295,20 +1227,17 @@ public class GameSlot
 		}
 		// Items are removed here only when the sentence has no success branch. Branching sentences
 		// leave item handling to the mission and switch checks.
-		bool flag8 = GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x == 0;
-		if (flag8)
+		if (GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x == 0)
 		{
 			for (int i = 1; i <= GameSlot.current_mss.getOutItemIdList[0].Count; i++)
 			{
 				int num = GameSlot.current_mss.getOutItemIdList[0][i - 1];
-				bool flag9 = num > 0;
-				if (flag9)
+				if (num > 0)
 				{
 					int num2 = GameSlot.dataBag.RemoveItemBySystem(num, GameSlot.current_mss.getOutItemLvList[0][i - 1]);
 					// Only slots 1–16 are recorded, as (slot, item id), and flagged as moving. Any
 					// other return value adds nothing.
-					bool flag10 = num2 >= 1 && num2 <= 16;
-					if (flag10)
+					if (num2 >= 1 && num2 <= 16)
 					{
 						GameSlot.systemGetOutItemIdList.Add(new Vector2Int(num2, num));
 						GameSlot.itemIconIsMoving[num2 - 1] = true;
@@ -1318,8 +1247,7 @@ public class GameSlot
 				{
 					// The id -5 means no item: it turns off the story-mode panel and queues order
 					// 22.
-					bool flag11 = num == -5;
-					if (flag11)
+					if (num == -5)
 					{
 						Debug.Log("qu zou mianban");
 						GameSlot.isStoryModePanelOn = false;
@@ -1328,18 +1256,15 @@ public class GameSlot
 				}
 			}
 		}
-		bool flag12 = GameSlot.current_mss.putInItemIdList.Count > 0;
-		if (flag12)
+		if (GameSlot.current_mss.putInItemIdList.Count > 0)
 		{
 			for (int j = 1; j <= GameSlot.current_mss.putInItemIdList[0].Count; j++)
 			{
 				int num3 = GameSlot.current_mss.putInItemIdList[0][j - 1];
-				bool flag13 = num3 > 0;
-				if (flag13)
+				if (num3 > 0)
 				{
 					int num4 = GameSlot.dataBag.AddItemBySystem(num3, GameSlot.current_mss.putInItemLvList[0][j - 1]);
-					bool flag14 = num4 >= 1 && num4 <= 16;
-					if (flag14)
+					if (num4 >= 1 && num4 <= 16)
 					{
 						GameSlot.systemPutInItemIdList.Add(new Vector2Int(num4, num3));
 						GameSlot.itemIconIsMoving[num4 - 1] = true;
@@ -1348,8 +1273,7 @@ public class GameSlot
 					{
 						// When the item can't be placed in a slot 1–16 and a success branch
 						// exists, the sentence is marked to auto-jump there once it ends.
-						bool flag15 = GameSlot.current_mss.toPart[0].x > 0;
-						if (flag15)
+						if (GameSlot.current_mss.toPart[0].x > 0)
 						{
 							GameSlot.justEndOfPart = true;
 							GameSlot.current_mss.autoJumpTo = GameSlot.current_mss.toPart[0];
@@ -1362,24 +1286,21 @@ public class GameSlot
 					// Negative ids are not items: -2 adds the level value to bag experience, -3
 					// adds it to bag energy, and -5 turns the story-mode panel on and queues order
 					// 21.
-					bool flag16 = num3 == -2;
-					if (flag16)
+					if (num3 == -2)
 					{
 						GameSlot.dataBag.BagExp += GameSlot.current_mss.putInItemLvList[0][j - 1];
 						GameSlot.systemOrderFunctionList.Add(2);
 					}
 					else
 					{
-						bool flag17 = num3 == -3;
-						if (flag17)
+						if (num3 == -3)
 						{
 							GameSlot.dataBag.BagEnergy += GameSlot.current_mss.putInItemLvList[0][j - 1];
 							GameSlot.systemOrderFunctionList.Add(2);
 						}
 						else
 						{
-							bool flag18 = num3 == -5;
-							if (flag18)
+							if (num3 == -5)
 							{
 								GameSlot.isStoryModePanelOn = true;
 								GameSlot.systemOrderFunctionList.Add(21);
@@ -1391,11 +1312,9 @@ public class GameSlot
 		}
 		// Types 1 and 5 go to the speak list. The scene follows the story-mode panel, and a switch
 		// back to playing is flagged if the previous line was in story state.
-		bool flag19 = GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 5;
-		if (flag19)
+		if (GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 5)
 		{
-			bool isStoryModePanelOn = GameSlot.isStoryModePanelOn;
-			if (isStoryModePanelOn)
+			if (GameSlot.isStoryModePanelOn)
 			{
 				GameStatus.CurrentSceneState = SceneState.playing_story;
 				GameSlot.nextStoryState = SceneState.playing_story;
@@ -1404,8 +1323,7 @@ public class GameSlot
 			{
 				GameStatus.CurrentSceneState = SceneState.playing;
 				GameSlot.nextStoryState = SceneState.playing;
-				bool flag20 = GameSlot.currentStoryState == SceneState.playing_story;
-				if (flag20)
+				if (GameSlot.currentStoryState == SceneState.playing_story)
 				{
 					GameSlot.toChangeFromStoryToPlaying = true;
 				}
@@ -1414,11 +1332,9 @@ public class GameSlot
 		}
 		else
 		{
-			bool flag21 = GameSlot.current_mss.sentenceType == 2;
-			if (flag21)
+			if (GameSlot.current_mss.sentenceType == 2)
 			{
-				bool isStoryModePanelOn2 = GameSlot.isStoryModePanelOn;
-				if (isStoryModePanelOn2)
+				if (GameSlot.isStoryModePanelOn)
 				{
 					GameStatus.CurrentSceneState = SceneState.playing_story;
 					GameSlot.nextStoryState = SceneState.playing_story;
@@ -1427,21 +1343,18 @@ public class GameSlot
 				{
 					GameStatus.CurrentSceneState = SceneState.playing;
 					GameSlot.nextStoryState = SceneState.playing;
-					bool flag22 = GameSlot.currentStoryState == SceneState.playing_story;
-					if (flag22)
+					if (GameSlot.currentStoryState == SceneState.playing_story)
 					{
 						GameSlot.toChangeFromStoryToPlaying = true;
 					}
 				}
-				bool flag23 = GameSlot.current_mss.diaBoxType == 1;
-				if (flag23)
+				if (GameSlot.current_mss.diaBoxType == 1)
 				{
 					GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, GameSlot.current_mss.sentence, 0));
 				}
 				else
 				{
-					bool flag24 = GameSlot.current_mss.diaBoxType == 2;
-					if (flag24)
+					if (GameSlot.current_mss.diaBoxType == 2)
 					{
 						// The option text is split as "label&number|label&number". For example,
 						// "Yes&1|No&2" gives labels [Yes, No] and values [1, 2]. An entry without
@@ -1471,21 +1384,18 @@ public class GameSlot
 				// Type 3 always uses story state. The story view continues in place only when
 				// already in story state with the same diaBoxType as the last type-3 line.
 				// Otherwise a change to story is flagged.
-				bool flag25 = GameSlot.current_mss.sentenceType == 3;
-				if (flag25)
+				if (GameSlot.current_mss.sentenceType == 3)
 				{
 					GameStatus.CurrentSceneState = SceneState.playing_story;
 					GameSlot.nextStoryState = SceneState.playing_story;
-					bool flag26 = GameSlot.currentStoryState == SceneState.playing;
-					if (flag26)
+					if (GameSlot.currentStoryState == SceneState.playing)
 					{
 						GameSlot.toChangeFromPlayingToStory = true;
 						GameSlot.toContinueStory = false;
 					}
 					else
 					{
-						bool flag27 = GameSlot.preStoryBackId != GameSlot.current_mss.diaBoxType;
-						if (flag27)
+						if (GameSlot.preStoryBackId != GameSlot.current_mss.diaBoxType)
 						{
 							GameSlot.toChangeFromPlayingToStory = true;
 							GameSlot.toContinueStory = false;
@@ -1500,11 +1410,9 @@ public class GameSlot
 				}
 				else
 				{
-					bool flag28 = GameSlot.current_mss.sentenceType == 4;
-					if (flag28)
+					if (GameSlot.current_mss.sentenceType == 4)
 					{
-						bool isStoryModePanelOn3 = GameSlot.isStoryModePanelOn;
-						if (isStoryModePanelOn3)
+						if (GameSlot.isStoryModePanelOn)
 						{
 							GameStatus.CurrentSceneState = SceneState.playing_story;
 							GameSlot.nextStoryState = SceneState.playing_story;
@@ -1513,8 +1421,7 @@ public class GameSlot
 						{
 							GameStatus.CurrentSceneState = SceneState.playing;
 							GameSlot.nextStoryState = SceneState.playing;
-							bool flag29 = GameSlot.currentStoryState == SceneState.playing_story;
-							if (flag29)
+							if (GameSlot.currentStoryState == SceneState.playing_story)
 							{
 								GameSlot.toChangeFromStoryToPlaying = true;
 							}
@@ -1528,14 +1435,12 @@ public class GameSlot
 		// nextStoryState is set on every branch that changes state. For any other type it keeps
 		// its last value.
 		GameSlot.currentStoryState = GameSlot.nextStoryState;
-		bool isEndOfKnot = GameSlot.current_mss.isEndOfKnot;
-		if (isEndOfKnot)
+		if (GameSlot.current_mss.isEndOfKnot)
 		{
 			GameSlot.hasCompleteStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.hasCompleteStoryKnot, GameSlot.current_mss.largePartId, 't');
 		}
 		// Sentences marked CanSave auto-save to slot 0, which queues no message box.
-		bool canSave = GameSlot.current_mss.CanSave;
-		if (canSave)
+		if (GameSlot.current_mss.CanSave)
 		{
 			GameSlot.SaveSlot(0);
 		}
@@ -1549,8 +1454,7 @@ public class GameSlot
 	{
 		for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
 		{
-			bool flag = GameSlot.current_mss.waitMissionId == GameSlot.toShowMissionList[i - 1].waitMissionId;
-			if (flag)
+			if (GameSlot.current_mss.waitMissionId == GameSlot.toShowMissionList[i - 1].waitMissionId)
 			{
 				GameSlot.toShowMissionList.RemoveAt(i - 1);
 				GameSlot.missionListChanged = true;
@@ -1567,25 +1471,21 @@ public class GameSlot
 	/// </summary>
 	private static void CheckCurrentMMSIsInMissionDisplay(MapStorySentence mss, bool isYes, bool isThrownItem)
 	{
-		bool flag = isYes;
-		if (flag)
+		if (isYes)
 		{
-			bool flag2 = GameSlot.CurrentMMSIsInMission();
-			if (flag2)
+			if (GameSlot.CurrentMMSIsInMission())
 			{
 				GameSlot.missionCheckedToShow = true;
 			}
 			GameSlot.StoryJumpTo(GameSlot.current_mss.toPart[0].x, GameSlot.current_mss.toPart[0].y, false);
-			bool flag3 = isThrownItem;
-			if (flag3)
+			if (isThrownItem)
 			{
 				GameSlot.manualThrowOutItem.Clear();
 			}
 		}
 		else
 		{
-			bool flag4 = GameSlot.CurrentMMSIsInMission();
-			if (flag4)
+			if (GameSlot.CurrentMMSIsInMission())
 			{
 				GameSlot.missionFailedToShow = true;
 			}
@@ -1604,8 +1504,7 @@ public class GameSlot
 			bool result;
 			if (GameSlot.current_mss.toPart[0].x > 0)
 			{
-				bool flag = GameSlot.current_mss.caseItemIdList.Count > 0 || GameSlot.current_mss.getOutItemIdList.Count > 0;
-				if (flag)
+				if (GameSlot.current_mss.caseItemIdList.Count > 0 || GameSlot.current_mss.getOutItemIdList.Count > 0)
 				{
 					result = true;
 				}
@@ -1629,15 +1528,13 @@ public class GameSlot
 	public static void CheckSwitchCase()
 	{
 		Debug.Log("count = " + GameSlot.current_mss.caseItemIdList.Count);
-		bool flag = GameSlot.current_mss.caseItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0;
-		if (flag)
+		if (GameSlot.current_mss.caseItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0)
 		{
 			GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.dataBag.HasItemGroupByOr(GameSlot.current_mss.caseItemIdList, GameSlot.current_mss.caseItemLvList) > 0, false);
 		}
 		else
 		{
-			bool flag2 = GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0;
-			if (flag2)
+			if (GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0)
 			{
 				GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.HasThrownLegalItemOrList(GameSlot.current_mss.getOutItemIdList, GameSlot.current_mss.getOutItemLvList), true);
 			}
@@ -1656,8 +1553,7 @@ public class GameSlot
 		GameSlot.currentStoryPartSmall = y;
 		GameSlot.currentSentenceId = 1;
 		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.HasReachedStoryKnot, x, 't');
-		bool flag = instantChangeTime;
-		if (flag)
+		if (instantChangeTime)
 		{
 			GameSlot.current_mss = MapStory.GetSentence(x, y, 1);
 			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
@@ -1687,18 +1583,15 @@ public class GameSlot
 	public static string ReplaceSentence(string rawSentence)
 	{
 		string text = rawSentence;
-		bool flag = text.Contains("$BagLv");
-		if (flag)
+		if (text.Contains("$BagLv"))
 		{
 			text = text.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
 		}
-		bool flag2 = text.Contains("$ItemLv");
-		if (flag2)
+		if (text.Contains("$ItemLv"))
 		{
 			for (int i = 1; i <= GameSlot.dataBag.itemId.Count; i++)
 			{
-				bool flag3 = text.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]);
-				if (flag3)
+				if (text.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]))
 				{
 					text = text.Replace("$ItemLv" + GameSlot.dataBag.itemId[i - 1], GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.itemId[i - 1]).ToString());
 				}
