@@ -298,7 +298,7 @@ public class GameSlot
 		{
 			// Integer division happens before the float scaling, which keeps two decimals. For
 			// example, 10 knots gives 10*10000/45 = 2222, then 2222*0.01 = 22.22, shown as "22.22%".
-			return (float)(GameSlot.KnotReachCount * 10000 / GameSlot.knotCountExceptPrologue) * 0.01f + "%";
+			return (GameSlot.KnotReachCount * 10000 / GameSlot.knotCountExceptPrologue) * 0.01f + "%";
 		}
 	}
 
@@ -558,7 +558,7 @@ public class GameSlot
 			{
 				// Times are stored as whole seconds with SetInt, so they load back without any
 				// fraction.
-				GameSlot.totalPlayingTime = (float)PlayerPrefs.GetInt("totalPlayingTime");
+				GameSlot.totalPlayingTime = PlayerPrefs.GetInt("totalPlayingTime");
 				Debug.Log("totalPlayingTime = " + GameSlot.totalPlayingTime);
 			}
 			catch
@@ -576,7 +576,7 @@ public class GameSlot
 		{
 			try
 			{
-				GameSlot.currentRoundPlayingTime = (float)PlayerPrefs.GetInt("currentRoundPlayingTime");
+				GameSlot.currentRoundPlayingTime = PlayerPrefs.GetInt("currentRoundPlayingTime");
 			}
 			catch
 			{
@@ -676,15 +676,7 @@ public class GameSlot
 
 	public static void ShowCurrentProgressId()
 	{
-		Debug.Log(string.Concat(new object[]
-		{
-			"currentStoryPartLarge =",
-			GameSlot.currentStoryPartLarge,
-			",currentStoryPartSmall = ",
-			GameSlot.currentStoryPartSmall,
-			",currentSentenceId = ",
-			GameSlot.currentSentenceId
-		}));
+		Debug.Log("currentStoryPartLarge =" + GameSlot.currentStoryPartLarge + ",currentStoryPartSmall = " + GameSlot.currentStoryPartSmall + ",currentSentenceId = " + GameSlot.currentSentenceId);
 	}
 
 	/// <summary>
@@ -704,15 +696,7 @@ public class GameSlot
 			GameSlot.currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
 			GameSlot.currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
 			GameSlot.currentSentenceId = int.Parse(xmlDocument.GetElementsByTagName("currentSentenceId")[0].InnerText);
-			Debug.Log(string.Concat(new object[]
-			{
-				"currentStoryPartLarge =",
-				GameSlot.currentStoryPartLarge,
-				",currentStoryPartSmall = ",
-				GameSlot.currentStoryPartSmall,
-				",currentSentenceId = ",
-				GameSlot.currentSentenceId
-			}));
+			Debug.Log("currentStoryPartLarge =" + GameSlot.currentStoryPartLarge + ",currentStoryPartSmall = " + GameSlot.currentStoryPartSmall + ",currentSentenceId = " + GameSlot.currentSentenceId);
 			// The saved countdown is parked here and applied by the next StartNewSentence, which
 			// resumes the line with the time that was left.
 			GameSlot.slotSaved_waitSentenceCD = float.Parse(xmlDocument.GetElementsByTagName("waitSentenceCD")[0].InnerText);
@@ -771,81 +755,21 @@ public class GameSlot
 			text = text + "<dateTime>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "</dateTime>";
 			text = text + "<knotName>" + MapDataLib.storyKnot.knotTitle[GameSlot.currentStoryPartLarge - 1] + "</knotName>";
 			text += GameSlot.dataBag.DataXML;
-			text = string.Concat(new object[]
-			{
-				text,
-				"<currentStoryPartLarge>",
-				GameSlot.currentStoryPartLarge,
-				"</currentStoryPartLarge>"
-			});
-			text = string.Concat(new object[]
-			{
-				text,
-				"<currentStoryPartSmall>",
-				GameSlot.currentStoryPartSmall,
-				"</currentStoryPartSmall>"
-			});
-			text = string.Concat(new object[]
-			{
-				text,
-				"<currentSentenceId>",
-				GameSlot.currentSentenceId,
-				"</currentSentenceId>"
-			});
-			text = string.Concat(new object[]
-			{
-				text,
-				"<waitSentenceCD>",
-				GameSlot.waitSentenceCD,
-				"</waitSentenceCD>"
-			});
-			text = string.Concat(new object[]
-			{
-				text,
-				"<newDayNightTime>",
-				GameSlot.current_mss.targetDayNightTime,
-				"</newDayNightTime>"
-			});
+			text = text + "<currentStoryPartLarge>" + GameSlot.currentStoryPartLarge + "</currentStoryPartLarge>";
+			text = text + "<currentStoryPartSmall>" + GameSlot.currentStoryPartSmall + "</currentStoryPartSmall>";
+			text = text + "<currentSentenceId>" + GameSlot.currentSentenceId + "</currentSentenceId>";
+			text = text + "<waitSentenceCD>" + GameSlot.waitSentenceCD + "</waitSentenceCD>";
+			text = text + "<newDayNightTime>" + GameSlot.current_mss.targetDayNightTime + "</newDayNightTime>";
 			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
 			{
-				text = string.Concat(new object[]
-				{
-					text,
-					"<missionLargeId>",
-					GameSlot.toShowMissionList[i - 1].largePartId,
-					"</missionLargeId>"
-				});
-				text = string.Concat(new object[]
-				{
-					text,
-					"<missionSmallId>",
-					GameSlot.toShowMissionList[i - 1].smallPartId,
-					"</missionSmallId>"
-				});
-				text = string.Concat(new object[]
-				{
-					text,
-					"<missionSentenceId>",
-					GameSlot.toShowMissionList[i - 1].sentenceOrderId,
-					"</missionSentenceId>"
-				});
+				text = text + "<missionLargeId>" + GameSlot.toShowMissionList[i - 1].largePartId + "</missionLargeId>";
+				text = text + "<missionSmallId>" + GameSlot.toShowMissionList[i - 1].smallPartId + "</missionSmallId>";
+				text = text + "<missionSentenceId>" + GameSlot.toShowMissionList[i - 1].sentenceOrderId + "</missionSentenceId>";
 			}
 			for (int j = 1; j <= GameSlot.manualThrowOutItem.Count; j++)
 			{
-				text = string.Concat(new object[]
-				{
-					text,
-					"<throwId>",
-					GameSlot.manualThrowOutItem[j - 1].x,
-					"</throwId>"
-				});
-				text = string.Concat(new object[]
-				{
-					text,
-					"<throwLv>",
-					GameSlot.manualThrowOutItem[j - 1].y,
-					"</throwLv>"
-				});
+				text = text + "<throwId>" + GameSlot.manualThrowOutItem[j - 1].x + "</throwId>";
+				text = text + "<throwLv>" + GameSlot.manualThrowOutItem[j - 1].y + "</throwLv>";
 			}
 			text += "</ProgressSlot>";
 			return text;
@@ -971,7 +895,7 @@ public class GameSlot
 			}
 			else
 			{
-				GameSlot.missionCompleteCheckCD = (float)mss.msAfterSpeed * 0.001f;
+				GameSlot.missionCompleteCheckCD = mss.msAfterSpeed * 0.001f;
 			}
 		}
 		GameSlot.missionListChanged = true;
@@ -1188,22 +1112,22 @@ public class GameSlot
 			// For type 3 with a speaker, the text time follows the speaker string's length. For
 			// example, speed 50 and a 20-character string give 0.05*20 = 1.0 s. Adding
 			// msAfterSpeed 1000 and 0.5 gives waitSentenceCD 2.5.
-			GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.speaker).Length;
-			GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+			GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.speaker).Length;
+			GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
 		}
 		else
 		{
 			if (GameSlot.current_mss.sentenceType == 5)
 			{
-				GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
+				GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
 				// Type 5 waits one second longer than the general case. With the same numbers as
 				// above, it gives 3.5 s.
-				GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f + 1f;
+				GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f + 1f;
 			}
 			else
 			{
-				GameSlot.textFlowTime = (float)GameSlot.current_mss.speed * 0.001f * (float)GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
-				GameSlot.waitSentenceCD = (float)GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+				GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
+				GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
 			}
 		}
 		GameSlot.justEndOfPart = GameSlot.current_mss.isEndSentence;
@@ -1359,19 +1283,13 @@ public class GameSlot
 						// The option text is split as "label&number|label&number". For example,
 						// "Yes&1|No&2" gives labels [Yes, No] and values [1, 2]. An entry without
 						// '&' or with a non-number throws.
-						string[] array = GameSlot.current_mss.sentence.Split(new char[]
-						{
-							'|'
-						});
+						string[] array = GameSlot.current_mss.sentence.Split('|');
 						int num5 = array.Length;
 						List<string> list = new List<string>();
 						List<int> list2 = new List<int>();
 						for (int k = 1; k <= num5; k++)
 						{
-							string[] array2 = array[k - 1].Split(new char[]
-							{
-								'&'
-							});
+							string[] array2 = array[k - 1].Split('&');
 							list.Add(array2[0]);
 							list2.Add(int.Parse(array2[1]));
 						}
