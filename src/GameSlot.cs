@@ -197,12 +197,12 @@ public class GameSlot
 	{
 		get
 		{
-			string text = "";
+			string code = "";
 			for (int i = 1; i <= GameSlot.cheatCodeList.Count; i++)
 			{
-				text += GameSlot.cheatCodeList[i - 1];
+				code += GameSlot.cheatCodeList[i - 1];
 			}
-			return text;
+			return code;
 		}
 	}
 
@@ -280,15 +280,15 @@ public class GameSlot
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
 				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
 				{
-					num++;
+					count++;
 				}
 			}
-			return num - 1;
+			return count - 1;
 		}
 	}
 
@@ -310,15 +310,15 @@ public class GameSlot
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
 				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -326,15 +326,15 @@ public class GameSlot
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
 				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -342,15 +342,15 @@ public class GameSlot
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
 				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -362,16 +362,16 @@ public class GameSlot
 	{
 		get
 		{
-			string text = "" + GameSlot.NormalEndingGotCount;
+			string countStr = "" + GameSlot.NormalEndingGotCount;
 			if (GameSlot.EggEndingGotCount > 0)
 			{
-				text = text + "+" + GameSlot.EggEndingGotCount;
+				countStr = countStr + "+" + GameSlot.EggEndingGotCount;
 			}
 			if (GameSlot.BigEndingGotCount > 0)
 			{
-				text = text + "+" + GameSlot.BigEndingGotCount;
+				countStr = countStr + "+" + GameSlot.BigEndingGotCount;
 			}
-			return text;
+			return countStr;
 		}
 	}
 
@@ -383,18 +383,18 @@ public class GameSlot
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
 				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
 				{
 					if (MapDataLib.storyKnot.endingType[i - 1] == 0 || MapDataLib.storyKnot.endingType[i - 1] == 3)
 					{
-						num++;
+						count++;
 					}
 				}
 			}
-			return num - 1;
+			return count - 1;
 		}
 	}
 
@@ -625,18 +625,18 @@ public class GameSlot
 	{
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.XmlResolver = null;
-		string text = "";
+		string brief = "";
 		try
 		{
 			xmlDocument.LoadXml(dataStr);
-			text = text + xmlDocument.GetElementsByTagName("knotName")[0].InnerText + "\n";
-			text += xmlDocument.GetElementsByTagName("dateTime")[0].InnerText;
+			brief = brief + xmlDocument.GetElementsByTagName("knotName")[0].InnerText + "\n";
+			brief += xmlDocument.GetElementsByTagName("dateTime")[0].InnerText;
 		}
 		catch
 		{
-			text = "数据解析错误";
+			brief = "数据解析错误";
 		}
-		return text;
+		return brief;
 	}
 
 	/// <summary>
@@ -691,7 +691,7 @@ public class GameSlot
 		xmlDocument.LoadXml(dataStr);
 		try
 		{
-			string innerText = xmlDocument.GetElementsByTagName("slotVersion")[0].InnerText;
+			string slotVersion = xmlDocument.GetElementsByTagName("slotVersion")[0].InnerText;
 			GameSlot.dataBag.LoadSlotData(xmlDocument.GetElementsByTagName("bag")[0].OuterXml);
 			GameSlot.currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
 			GameSlot.currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
@@ -705,8 +705,8 @@ public class GameSlot
 			// Missions are stored as three parallel tag sequences, paired by position. Entries are
 			// appended to toShowMissionList, so the list should already be empty, as InitData
 			// leaves it.
-			int count = xmlDocument.GetElementsByTagName("missionLargeId").Count;
-			for (int i = 1; i <= count; i++)
+			int missionCount = xmlDocument.GetElementsByTagName("missionLargeId").Count;
+			for (int i = 1; i <= missionCount; i++)
 			{
 				GameSlot.toShowMissionList.Add(MapStory.GetSentence(int.Parse(xmlDocument.GetElementsByTagName("missionLargeId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSmallId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSentenceId")[i - 1].InnerText)));
 			}
@@ -714,8 +714,8 @@ public class GameSlot
 			// Setting 1e8 keeps it above the 99999 threshold in CheckMissionComplete, so restored
 			// missions never time out. They stay open until items complete them.
 			GameSlot.missionCompleteCheckCD = 100000000f;
-			int count2 = xmlDocument.GetElementsByTagName("throwId").Count;
-			for (int j = 1; j <= count2; j++)
+			int throwCount = xmlDocument.GetElementsByTagName("throwId").Count;
+			for (int j = 1; j <= throwCount; j++)
 			{
 				// Throw entries pair throwId with throwLv by position, as x = item id and y =
 				// level.
@@ -750,29 +750,29 @@ public class GameSlot
 	{
 		get
 		{
-			string text = "<ProgressSlot>";
-			text = text + "<slotVersion>" + Application.version + "</slotVersion>";
-			text = text + "<dateTime>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "</dateTime>";
-			text = text + "<knotName>" + MapDataLib.storyKnot.knotTitle[GameSlot.currentStoryPartLarge - 1] + "</knotName>";
-			text += GameSlot.dataBag.DataXML;
-			text = text + "<currentStoryPartLarge>" + GameSlot.currentStoryPartLarge + "</currentStoryPartLarge>";
-			text = text + "<currentStoryPartSmall>" + GameSlot.currentStoryPartSmall + "</currentStoryPartSmall>";
-			text = text + "<currentSentenceId>" + GameSlot.currentSentenceId + "</currentSentenceId>";
-			text = text + "<waitSentenceCD>" + GameSlot.waitSentenceCD + "</waitSentenceCD>";
-			text = text + "<newDayNightTime>" + GameSlot.current_mss.targetDayNightTime + "</newDayNightTime>";
+			string slotStr = "<ProgressSlot>";
+			slotStr = slotStr + "<slotVersion>" + Application.version + "</slotVersion>";
+			slotStr = slotStr + "<dateTime>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "</dateTime>";
+			slotStr = slotStr + "<knotName>" + MapDataLib.storyKnot.knotTitle[GameSlot.currentStoryPartLarge - 1] + "</knotName>";
+			slotStr += GameSlot.dataBag.DataXML;
+			slotStr = slotStr + "<currentStoryPartLarge>" + GameSlot.currentStoryPartLarge + "</currentStoryPartLarge>";
+			slotStr = slotStr + "<currentStoryPartSmall>" + GameSlot.currentStoryPartSmall + "</currentStoryPartSmall>";
+			slotStr = slotStr + "<currentSentenceId>" + GameSlot.currentSentenceId + "</currentSentenceId>";
+			slotStr = slotStr + "<waitSentenceCD>" + GameSlot.waitSentenceCD + "</waitSentenceCD>";
+			slotStr = slotStr + "<newDayNightTime>" + GameSlot.current_mss.targetDayNightTime + "</newDayNightTime>";
 			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
 			{
-				text = text + "<missionLargeId>" + GameSlot.toShowMissionList[i - 1].largePartId + "</missionLargeId>";
-				text = text + "<missionSmallId>" + GameSlot.toShowMissionList[i - 1].smallPartId + "</missionSmallId>";
-				text = text + "<missionSentenceId>" + GameSlot.toShowMissionList[i - 1].sentenceOrderId + "</missionSentenceId>";
+				slotStr = slotStr + "<missionLargeId>" + GameSlot.toShowMissionList[i - 1].largePartId + "</missionLargeId>";
+				slotStr = slotStr + "<missionSmallId>" + GameSlot.toShowMissionList[i - 1].smallPartId + "</missionSmallId>";
+				slotStr = slotStr + "<missionSentenceId>" + GameSlot.toShowMissionList[i - 1].sentenceOrderId + "</missionSentenceId>";
 			}
 			for (int j = 1; j <= GameSlot.manualThrowOutItem.Count; j++)
 			{
-				text = text + "<throwId>" + GameSlot.manualThrowOutItem[j - 1].x + "</throwId>";
-				text = text + "<throwLv>" + GameSlot.manualThrowOutItem[j - 1].y + "</throwLv>";
+				slotStr = slotStr + "<throwId>" + GameSlot.manualThrowOutItem[j - 1].x + "</throwId>";
+				slotStr = slotStr + "<throwLv>" + GameSlot.manualThrowOutItem[j - 1].y + "</throwLv>";
 			}
-			text += "</ProgressSlot>";
-			return text;
+			slotStr += "</ProgressSlot>";
+			return slotStr;
 		}
 	}
 
@@ -786,9 +786,9 @@ public class GameSlot
 	{
 		get
 		{
-			string text = "";
-			string text2 = "";
-			string text3 = "";
+			string paragraph = "";
+			string groupSpeaker = "";
+			string groupSentences = "";
 			string result;
 			if (GameSlot.historySentenceList.Count == 0)
 			{
@@ -796,56 +796,56 @@ public class GameSlot
 			}
 			else
 			{
-				text2 = GameSlot.historySpeakerList[0];
+				groupSpeaker = GameSlot.historySpeakerList[0];
 				if (GameSlot.historySpeakerList[0] != "")
 				{
-					text = text + GameSlot.historySpeakerList[0] + "\n";
+					paragraph = paragraph + GameSlot.historySpeakerList[0] + "\n";
 				}
-				text3 += GameSlot.historySentenceList[0];
+				groupSentences += GameSlot.historySentenceList[0];
 				// Lines with no speaker each end with their own newline and are not passed through
 				// turnToLines.
 				if (GameSlot.historySpeakerList[0] == "")
 				{
-					text3 += "\n";
+					groupSentences += "\n";
 				}
 				for (int i = 2; i <= GameSlot.historySentenceList.Count; i++)
 				{
 					// A new group starts when the speaker changes or the large knot changes. So
 					// the same speaker in a new knot still gets a fresh header.
-					if (GameSlot.historySpeakerList[i - 1] != text2 || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2])
+					if (GameSlot.historySpeakerList[i - 1] != groupSpeaker || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2])
 					{
-						// text2 still holds the previous group's speaker here, so the finished
-						// group is formatted by its own speaker, not the new one.
-						if (text2 != "")
+						// groupSpeaker still holds the previous group's speaker here, so the
+						// finished group is formatted by its own speaker, not the new one.
+						if (groupSpeaker != "")
 						{
-							text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
+							paragraph = paragraph + MyStrFunc.turnToLines(groupSentences, 18) + "\n\n";
 						}
 						else
 						{
-							text = text + text3 + "\n\n";
+							paragraph = paragraph + groupSentences + "\n\n";
 						}
-						text3 = "";
+						groupSentences = "";
 						if (GameSlot.historySpeakerList[i - 1] != "")
 						{
-							text = text + GameSlot.historySpeakerList[i - 1] + "\n";
+							paragraph = paragraph + GameSlot.historySpeakerList[i - 1] + "\n";
 						}
 					}
-					text3 += GameSlot.historySentenceList[i - 1];
+					groupSentences += GameSlot.historySentenceList[i - 1];
 					if (GameSlot.historySpeakerList[i - 1] == "")
 					{
-						text3 += "\n";
+						groupSentences += "\n";
 					}
-					text2 = GameSlot.historySpeakerList[i - 1];
+					groupSpeaker = GameSlot.historySpeakerList[i - 1];
 				}
-				if (text2 != "")
+				if (groupSpeaker != "")
 				{
-					text = text + MyStrFunc.turnToLines(text3, 18) + "\n\n";
+					paragraph = paragraph + MyStrFunc.turnToLines(groupSentences, 18) + "\n\n";
 				}
 				else
 				{
-					text = text + text3 + "\n\n";
+					paragraph = paragraph + groupSentences + "\n\n";
 				}
-				result = text;
+				result = paragraph;
 			}
 			return result;
 		}
@@ -914,12 +914,12 @@ public class GameSlot
 		}
 		else
 		{
-			string text = "";
+			string listStr = "";
 			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
 			{
-				text = text + GameSlot.toShowMissionList[i - 1].sentence + ";";
+				listStr = listStr + GameSlot.toShowMissionList[i - 1].sentence + ";";
 			}
-			result = text;
+			result = listStr;
 		}
 		return result;
 	}
@@ -1004,11 +1004,11 @@ public class GameSlot
 			}
 			if (GameSlot.missionCompleteCheckCD <= 0f)
 			{
-				Vector2Int vector2Int = GameSlot.toShowMissionList[0].toPart[1];
+				Vector2Int failPart = GameSlot.toShowMissionList[0].toPart[1];
 				GameSlot.toShowMissionList.Clear();
 				GameSlot.missionFailedToShow = true;
 				GameSlot.missionListChanged = true;
-				GameSlot.StoryJumpTo(vector2Int.x, vector2Int.y, false);
+				GameSlot.StoryJumpTo(failPart.x, failPart.y, false);
 				GameSlot.StartNewSentence();
 			}
 			else
@@ -1026,8 +1026,8 @@ public class GameSlot
 						GameSlot.missionFailedToShow = true;
 						GameSlot.missionListChanged = true;
 						Debug.Log("impossible mission");
-						Vector2Int vector2Int2 = GameSlot.toShowMissionList[i - 1].toPart[1];
-						GameSlot.StoryJumpTo(vector2Int2.x, vector2Int2.y, false);
+						Vector2Int failPart = GameSlot.toShowMissionList[i - 1].toPart[1];
+						GameSlot.StoryJumpTo(failPart.x, failPart.y, false);
 						GameSlot.StartNewSentence();
 						GameSlot.toShowMissionList.RemoveAt(i - 1);
 						break;
@@ -1040,8 +1040,8 @@ public class GameSlot
 						{
 							GameSlot.missionCheckedToShow = true;
 							GameSlot.missionListChanged = true;
-							Vector2Int vector2Int3 = GameSlot.toShowMissionList[i - 1].toPart[0];
-							GameSlot.StoryJumpTo(vector2Int3.x, vector2Int3.y, false);
+							Vector2Int successPart = GameSlot.toShowMissionList[i - 1].toPart[0];
+							GameSlot.StoryJumpTo(successPart.x, successPart.y, false);
 							GameSlot.StartNewSentence();
 							GameSlot.toShowMissionList.RemoveAt(i - 1);
 						}
@@ -1056,8 +1056,8 @@ public class GameSlot
 							GameSlot.missionCheckedToShow = true;
 							GameSlot.missionListChanged = true;
 							Debug.Log("complete");
-							Vector2Int vector2Int4 = GameSlot.toShowMissionList[i - 1].toPart[0];
-							GameSlot.StoryJumpTo(vector2Int4.x, vector2Int4.y, false);
+							Vector2Int successPart = GameSlot.toShowMissionList[i - 1].toPart[0];
+							GameSlot.StoryJumpTo(successPart.x, successPart.y, false);
 							GameSlot.StartNewSentence();
 							GameSlot.toShowMissionList.RemoveAt(i - 1);
 						}
@@ -1155,23 +1155,23 @@ public class GameSlot
 		{
 			for (int i = 1; i <= GameSlot.current_mss.getOutItemIdList[0].Count; i++)
 			{
-				int num = GameSlot.current_mss.getOutItemIdList[0][i - 1];
-				if (num > 0)
+				int outItemId = GameSlot.current_mss.getOutItemIdList[0][i - 1];
+				if (outItemId > 0)
 				{
-					int num2 = GameSlot.dataBag.RemoveItemBySystem(num, GameSlot.current_mss.getOutItemLvList[0][i - 1]);
+					int outPosition = GameSlot.dataBag.RemoveItemBySystem(outItemId, GameSlot.current_mss.getOutItemLvList[0][i - 1]);
 					// Only slots 1–16 are recorded, as (slot, item id), and flagged as moving. Any
 					// other return value adds nothing.
-					if (num2 >= 1 && num2 <= 16)
+					if (outPosition >= 1 && outPosition <= 16)
 					{
-						GameSlot.systemGetOutItemIdList.Add(new Vector2Int(num2, num));
-						GameSlot.itemIconIsMoving[num2 - 1] = true;
+						GameSlot.systemGetOutItemIdList.Add(new Vector2Int(outPosition, outItemId));
+						GameSlot.itemIconIsMoving[outPosition - 1] = true;
 					}
 				}
 				else
 				{
 					// The id -5 means no item: it turns off the story-mode panel and queues order
 					// 22.
-					if (num == -5)
+					if (outItemId == -5)
 					{
 						Debug.Log("qu zou mianban");
 						GameSlot.isStoryModePanelOn = false;
@@ -1184,14 +1184,14 @@ public class GameSlot
 		{
 			for (int j = 1; j <= GameSlot.current_mss.putInItemIdList[0].Count; j++)
 			{
-				int num3 = GameSlot.current_mss.putInItemIdList[0][j - 1];
-				if (num3 > 0)
+				int inItemId = GameSlot.current_mss.putInItemIdList[0][j - 1];
+				if (inItemId > 0)
 				{
-					int num4 = GameSlot.dataBag.AddItemBySystem(num3, GameSlot.current_mss.putInItemLvList[0][j - 1]);
-					if (num4 >= 1 && num4 <= 16)
+					int inPosition = GameSlot.dataBag.AddItemBySystem(inItemId, GameSlot.current_mss.putInItemLvList[0][j - 1]);
+					if (inPosition >= 1 && inPosition <= 16)
 					{
-						GameSlot.systemPutInItemIdList.Add(new Vector2Int(num4, num3));
-						GameSlot.itemIconIsMoving[num4 - 1] = true;
+						GameSlot.systemPutInItemIdList.Add(new Vector2Int(inPosition, inItemId));
+						GameSlot.itemIconIsMoving[inPosition - 1] = true;
 					}
 					else
 					{
@@ -1210,21 +1210,21 @@ public class GameSlot
 					// Negative ids are not items: -2 adds the level value to bag experience, -3
 					// adds it to bag energy, and -5 turns the story-mode panel on and queues order
 					// 21.
-					if (num3 == -2)
+					if (inItemId == -2)
 					{
 						GameSlot.dataBag.BagExp += GameSlot.current_mss.putInItemLvList[0][j - 1];
 						GameSlot.systemOrderFunctionList.Add(2);
 					}
 					else
 					{
-						if (num3 == -3)
+						if (inItemId == -3)
 						{
 							GameSlot.dataBag.BagEnergy += GameSlot.current_mss.putInItemLvList[0][j - 1];
 							GameSlot.systemOrderFunctionList.Add(2);
 						}
 						else
 						{
-							if (num3 == -5)
+							if (inItemId == -5)
 							{
 								GameSlot.isStoryModePanelOn = true;
 								GameSlot.systemOrderFunctionList.Add(21);
@@ -1283,17 +1283,16 @@ public class GameSlot
 						// The option text is split as "label&number|label&number". For example,
 						// "Yes&1|No&2" gives labels [Yes, No] and values [1, 2]. An entry without
 						// '&' or with a non-number throws.
-						string[] array = GameSlot.current_mss.sentence.Split('|');
-						int num5 = array.Length;
-						List<string> list = new List<string>();
-						List<int> list2 = new List<int>();
-						for (int k = 1; k <= num5; k++)
+						string[] options = GameSlot.current_mss.sentence.Split('|');
+						List<string> labels = new List<string>();
+						List<int> orderIds = new List<int>();
+						for (int k = 1; k <= options.Length; k++)
 						{
-							string[] array2 = array[k - 1].Split('&');
-							list.Add(array2[0]);
-							list2.Add(int.Parse(array2[1]));
+							string[] option = options[k - 1].Split('&');
+							labels.Add(option[0]);
+							orderIds.Add(int.Parse(option[1]));
 						}
-						GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, list, list2));
+						GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, labels, orderIds));
 					}
 				}
 			}
@@ -1500,22 +1499,22 @@ public class GameSlot
 	/// </summary>
 	public static string ReplaceSentence(string rawSentence)
 	{
-		string text = rawSentence;
-		if (text.Contains("$BagLv"))
+		string sentence = rawSentence;
+		if (sentence.Contains("$BagLv"))
 		{
-			text = text.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
+			sentence = sentence.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
 		}
-		if (text.Contains("$ItemLv"))
+		if (sentence.Contains("$ItemLv"))
 		{
 			for (int i = 1; i <= GameSlot.dataBag.itemId.Count; i++)
 			{
-				if (text.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]))
+				if (sentence.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]))
 				{
-					text = text.Replace("$ItemLv" + GameSlot.dataBag.itemId[i - 1], GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.itemId[i - 1]).ToString());
+					sentence = sentence.Replace("$ItemLv" + GameSlot.dataBag.itemId[i - 1], GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.itemId[i - 1]).ToString());
 				}
 			}
 		}
-		return text;
+		return sentence;
 	}
 
 	public static float energyRecoverCD = 0f;
