@@ -23,7 +23,7 @@ public class GameSlot
 		get
 		{
 			bool result;
-			if (GameSlot.isMsgBoxOn || GameSlot.isMsgBoxShowing)
+			if (isMsgBoxOn || isMsgBoxShowing)
 			{
 				result = true;
 			}
@@ -39,7 +39,7 @@ public class GameSlot
 	{
 		get
 		{
-			return GameSlot.toShowMissionList.Count;
+			return toShowMissionList.Count;
 		}
 	}
 
@@ -51,13 +51,13 @@ public class GameSlot
 		get
 		{
 			float result;
-			if (GameSlot.titleDayNightTime < 0f)
+			if (titleDayNightTime < 0f)
 			{
-				result = GameSlot.titleDayNightTime + 24f;
+				result = titleDayNightTime + 24f;
 			}
 			else
 			{
-				result = GameSlot.titleDayNightTime;
+				result = titleDayNightTime;
 			}
 			return result;
 		}
@@ -72,9 +72,9 @@ public class GameSlot
 		get
 		{
 			float result;
-			if (GameSlot.MissionListCount == 0 && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0)
+			if (MissionListCount == 0 && current_mss.getOutItemIdList.Count == 0 && current_mss.putInItemIdList.Count == 0)
 			{
-				result = GameSlot.playerReadRushPower;
+				result = playerReadRushPower;
 			}
 			else
 			{
@@ -94,19 +94,19 @@ public class GameSlot
 		get
 		{
 			string result;
-			if (GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f)
+			if (defaultReadSpeed > -0.1f && defaultReadSpeed < 0.1f)
 			{
 				result = "1倍速";
 			}
 			else
 			{
-				if (GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f)
+				if (defaultReadSpeed > 0.15f && defaultReadSpeed < 0.35f)
 				{
 					result = "2倍速";
 				}
 				else
 				{
-					if (GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f)
+					if (defaultReadSpeed > 0.4f && defaultReadSpeed < 0.6f)
 					{
 						result = "3倍速";
 					}
@@ -127,29 +127,29 @@ public class GameSlot
 	/// </summary>
 	public static void SwitchDefaultReadSpeed()
 	{
-		if (GameSlot.defaultReadSpeed > -0.1f && GameSlot.defaultReadSpeed < 0.1f)
+		if (defaultReadSpeed > -0.1f && defaultReadSpeed < 0.1f)
 		{
-			GameSlot.defaultReadSpeed = 0.25f;
+			defaultReadSpeed = 0.25f;
 		}
 		else
 		{
-			if (GameSlot.defaultReadSpeed > 0.15f && GameSlot.defaultReadSpeed < 0.35f)
+			if (defaultReadSpeed > 0.15f && defaultReadSpeed < 0.35f)
 			{
-				GameSlot.defaultReadSpeed = 0.5f;
+				defaultReadSpeed = 0.5f;
 			}
 			else
 			{
-				if (GameSlot.defaultReadSpeed > 0.4f && GameSlot.defaultReadSpeed < 0.6f)
+				if (defaultReadSpeed > 0.4f && defaultReadSpeed < 0.6f)
 				{
-					GameSlot.defaultReadSpeed = 0f;
+					defaultReadSpeed = 0f;
 				}
 				else
 				{
-					GameSlot.defaultReadSpeed = 0f;
+					defaultReadSpeed = 0f;
 				}
 			}
 		}
-		GameSlot.playerReadRushPower = GameSlot.defaultReadSpeed;
+		playerReadRushPower = defaultReadSpeed;
 	}
 
 	/// <summary>
@@ -161,7 +161,7 @@ public class GameSlot
 		get
 		{
 			bool result;
-			if (GameSlot.isManualRead && GameSlot.current_mss.getOutItemIdList.Count == 0 && GameSlot.current_mss.putInItemIdList.Count == 0 && (GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 3) && !GameSlot.isStoryModePanelOn)
+			if (isManualRead && current_mss.getOutItemIdList.Count == 0 && current_mss.putInItemIdList.Count == 0 && (current_mss.sentenceType == 1 || current_mss.sentenceType == 3) && !isStoryModePanelOn)
 			{
 				result = true;
 			}
@@ -178,7 +178,7 @@ public class GameSlot
 		get
 		{
 			string result;
-			if (GameSlot.isManualRead)
+			if (isManualRead)
 			{
 				result = "手动";
 			}
@@ -198,9 +198,9 @@ public class GameSlot
 		get
 		{
 			string code = "";
-			for (int i = 1; i <= GameSlot.cheatCodeList.Count; i++)
+			for (int i = 1; i <= cheatCodeList.Count; i++)
 			{
-				code += GameSlot.cheatCodeList[i - 1];
+				code += cheatCodeList[i - 1];
 			}
 			return code;
 		}
@@ -212,41 +212,41 @@ public class GameSlot
 	/// </summary>
 	public static void AddCheatCode(int n)
 	{
-		GameSlot.cheatCodeList.Add(n);
-		Debug.Log("current cheat code = " + GameSlot.CurrentCheatCode);
-		if (GameSlot.cheatCodeList.Count > 4)
+		cheatCodeList.Add(n);
+		Debug.Log("current cheat code = " + CurrentCheatCode);
+		if (cheatCodeList.Count > 4)
 		{
-			GameSlot.cheatCodeList.RemoveAt(0);
+			cheatCodeList.RemoveAt(0);
 		}
 		// Codes are checked only once four digits are stored. A matching code fires every time a
 		// fourth digit completes it, and the list is not cleared afterward.
-		if (GameSlot.cheatCodeList.Count >= 4)
+		if (cheatCodeList.Count >= 4)
 		{
-			if (GameSlot.CurrentCheatCode == "1234")
+			if (CurrentCheatCode == "1234")
 			{
-				GameSlot.FullStoryKnots();
-				GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——记忆解放！", "所有剧情节点被激活了！", 0));
+				FullStoryKnots();
+				newMsgBoxList.Add(new MsgBox("秘籍——记忆解放！", "所有剧情节点被激活了！", 0));
 			}
 			else
 			{
-				if (GameSlot.CurrentCheatCode == "1122")
+				if (CurrentCheatCode == "1122")
 				{
 					// The bag level is 1-based, so the energy cap for level L is read from index
 					// L-1.
-					GameSlot.dataBag.BagEnergy = MapDataLib.mdBag.maxEnergy[GameSlot.dataBag.bagLevel - 1];
-					GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——大富翁！", "能量回复满了！", 0));
+					dataBag.BagEnergy = MapDataLib.mdBag.maxEnergy[dataBag.bagLevel - 1];
+					newMsgBoxList.Add(new MsgBox("秘籍——大富翁！", "能量回复满了！", 0));
 				}
 				else
 				{
-					if (GameSlot.CurrentCheatCode == "3311")
+					if (CurrentCheatCode == "3311")
 					{
 						// The level is raised only while below 30, so the code cannot push it past
 						// 30. The message box is queued either way.
-						if (GameSlot.dataBag.bagLevel < 30)
+						if (dataBag.bagLevel < 30)
 						{
-							GameSlot.dataBag.bagLevel++;
+							dataBag.bagLevel++;
 						}
-						GameSlot.newMsgBoxList.Add(new MsgBox("秘籍——进化！", "升级了！", 0));
+						newMsgBoxList.Add(new MsgBox("秘籍——进化！", "升级了！", 0));
 					}
 				}
 			}
@@ -262,11 +262,11 @@ public class GameSlot
 	{
 		get
 		{
-			return GameSlot.hasReachedStoryKnot;
+			return hasReachedStoryKnot;
 		}
 		set
 		{
-			GameSlot.hasReachedStoryKnot = value;
+			hasReachedStoryKnot = value;
 			COEndingTree.KnotChanged = true;
 		}
 	}
@@ -283,7 +283,7 @@ public class GameSlot
 			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
+				if (hasReachedStoryKnot[i - 1] == 't')
 				{
 					count++;
 				}
@@ -298,7 +298,7 @@ public class GameSlot
 		{
 			// Integer division happens before the float scaling, which keeps two decimals. For
 			// example, 10 knots gives 10*10000/45 = 2222, then 2222*0.01 = 22.22, shown as "22.22%".
-			return (GameSlot.KnotReachCount * 10000 / GameSlot.knotCountExceptPrologue) * 0.01f + "%";
+			return (KnotReachCount * 10000 / knotCountExceptPrologue) * 0.01f + "%";
 		}
 	}
 
@@ -313,7 +313,7 @@ public class GameSlot
 			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1)
+				if (hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 1)
 				{
 					count++;
 				}
@@ -329,7 +329,7 @@ public class GameSlot
 			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2)
+				if (hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 2)
 				{
 					count++;
 				}
@@ -345,7 +345,7 @@ public class GameSlot
 			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				if (GameSlot.hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3)
+				if (hasReachedStoryKnot[i - 1] == 't' && MapDataLib.storyKnot.endingType[i - 1] == 3)
 				{
 					count++;
 				}
@@ -362,14 +362,14 @@ public class GameSlot
 	{
 		get
 		{
-			string countStr = "" + GameSlot.NormalEndingGotCount;
-			if (GameSlot.EggEndingGotCount > 0)
+			string countStr = "" + NormalEndingGotCount;
+			if (EggEndingGotCount > 0)
 			{
-				countStr = countStr + "+" + GameSlot.EggEndingGotCount;
+				countStr = countStr + "+" + EggEndingGotCount;
 			}
-			if (GameSlot.BigEndingGotCount > 0)
+			if (BigEndingGotCount > 0)
 			{
-				countStr = countStr + "+" + GameSlot.BigEndingGotCount;
+				countStr = countStr + "+" + BigEndingGotCount;
 			}
 			return countStr;
 		}
@@ -386,7 +386,7 @@ public class GameSlot
 			int count = 0;
 			for (int i = 1; i <= 46; i++)
 			{
-				if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
+				if (hasReachedStoryKnot[i - 1] == 't')
 				{
 					if (MapDataLib.storyKnot.endingType[i - 1] == 0 || MapDataLib.storyKnot.endingType[i - 1] == 3)
 					{
@@ -404,23 +404,23 @@ public class GameSlot
 	/// </summary>
 	public static void InitData()
 	{
-		GameSlot.dataBag = new DataBag();
-		GameSlot.energyRecoverCD = 0f;
+		dataBag = new DataBag();
+		energyRecoverCD = 0f;
 		for (int i = 1; i <= 4; i++)
 		{
-			GameSlot.autoForgeCD[i - 1] = 0f;
+			autoForgeCD[i - 1] = 0f;
 		}
 		for (int j = 1; j <= 16; j++)
 		{
-			GameSlot.potionGenerateCD[j - 1] = 0f;
-			GameSlot.itemIconIsMoving[j - 1] = false;
+			potionGenerateCD[j - 1] = 0f;
+			itemIconIsMoving[j - 1] = false;
 		}
-		GameSlot.currentStoryPartLarge = 1;
-		GameSlot.currentStoryPartSmall = 1;
-		GameSlot.currentSentenceId = 1;
-		GameSlot.waitSentenceCD = 0f;
-		GameSlot.justEndOfPart = false;
-		GameSlot.ClearSpeakBubbleAndMission();
+		currentStoryPartLarge = 1;
+		currentStoryPartSmall = 1;
+		currentSentenceId = 1;
+		waitSentenceCD = 0f;
+		justEndOfPart = false;
+		ClearSpeakBubbleAndMission();
 	}
 
 	/// <summary>
@@ -430,14 +430,14 @@ public class GameSlot
 	/// </summary>
 	public static void ClearStoryKnots(ClearStoryKnotsType type = ClearStoryKnotsType.ManualClear)
 	{
-		GameSlot.hasReachedStoryKnot = "t";
-		GameSlot.hasCompleteStoryKnot = "f";
+		hasReachedStoryKnot = "t";
+		hasCompleteStoryKnot = "f";
 		for (int i = 1; i <= 45; i++)
 		{
-			GameSlot.hasReachedStoryKnot += "f";
-			GameSlot.hasCompleteStoryKnot += "f";
+			hasReachedStoryKnot += "f";
+			hasCompleteStoryKnot += "f";
 		}
-		GameSlot.currentRoundPlayingTime = 0f;
+		currentRoundPlayingTime = 0f;
 		for (int j = 0; j <= 7; j++)
 		{
 			PlayerPrefs.DeleteKey("ProgressSlotStr_" + j);
@@ -446,13 +446,13 @@ public class GameSlot
 		// silently.
 		if (type == ClearStoryKnotsType.ManualClear)
 		{
-			GameSlot.newMsgBoxList.Add(new MsgBox("完毕", "存档已全部清空", 0));
+			newMsgBoxList.Add(new MsgBox("完毕", "存档已全部清空", 0));
 		}
 		else
 		{
 			if (type == ClearStoryKnotsType.ClearAfterWrongData)
 			{
-				GameSlot.newMsgBoxList.Add(new MsgBox("存档解析错误", "存档已全部重置", 0));
+				newMsgBoxList.Add(new MsgBox("存档解析错误", "存档已全部重置", 0));
 			}
 		}
 		COEndingList.statisticsChanged = true;
@@ -465,16 +465,16 @@ public class GameSlot
 	/// </summary>
 	private static void FixCompleteKnots()
 	{
-		GameSlot.hasCompleteStoryKnot = "t";
+		hasCompleteStoryKnot = "t";
 		for (int i = 1; i <= 45; i++)
 		{
-			if (GameSlot.hasReachedStoryKnot[i - 1] == 't')
+			if (hasReachedStoryKnot[i - 1] == 't')
 			{
-				GameSlot.hasCompleteStoryKnot += "t";
+				hasCompleteStoryKnot += "t";
 			}
 			else
 			{
-				GameSlot.hasCompleteStoryKnot += "f";
+				hasCompleteStoryKnot += "f";
 			}
 		}
 		Debug.Log("修补完成字符串完成");
@@ -486,12 +486,12 @@ public class GameSlot
 	/// </summary>
 	public static void FullStoryKnots()
 	{
-		GameSlot.HasReachedStoryKnot = "t";
-		GameSlot.hasCompleteStoryKnot = "t";
+		HasReachedStoryKnot = "t";
+		hasCompleteStoryKnot = "t";
 		for (int i = 1; i <= 45; i++)
 		{
-			GameSlot.HasReachedStoryKnot += "t";
-			GameSlot.hasCompleteStoryKnot += "t";
+			HasReachedStoryKnot += "t";
+			hasCompleteStoryKnot += "t";
 		}
 		COEndingList.statisticsChanged = true;
 	}
@@ -507,50 +507,50 @@ public class GameSlot
 		{
 			try
 			{
-				GameSlot.HasReachedStoryKnot = PlayerPrefs.GetString("hasReachedStoryKnot");
+				HasReachedStoryKnot = PlayerPrefs.GetString("hasReachedStoryKnot");
 				// A stored string shorter than 46 is padded with 'f'. For example, a 40-character
 				// string gets 6 'f' appended, so the 46-character indexing elsewhere keeps
 				// working.
-				if (GameSlot.hasReachedStoryKnot.Length < 46)
+				if (hasReachedStoryKnot.Length < 46)
 				{
-					for (int i = GameSlot.hasReachedStoryKnot.Length + 1; i <= 46; i++)
+					for (int i = hasReachedStoryKnot.Length + 1; i <= 46; i++)
 					{
-						GameSlot.HasReachedStoryKnot += "f";
+						HasReachedStoryKnot += "f";
 					}
 					Debug.Log("wrong knot slot");
 				}
 			}
 			catch
 			{
-				GameSlot.ClearStoryKnots(ClearStoryKnotsType.ClearAfterWrongData);
+				ClearStoryKnots(ClearStoryKnotsType.ClearAfterWrongData);
 				Debug.Log("wrong knot slot");
 			}
 		}
 		else
 		{
-			GameSlot.ClearStoryKnots(ClearStoryKnotsType.newApp);
+			ClearStoryKnots(ClearStoryKnotsType.newApp);
 			Debug.Log("no knot slot");
 		}
 		if (PlayerPrefs.HasKey("hasCompleteStoryKnot"))
 		{
 			try
 			{
-				GameSlot.hasCompleteStoryKnot = PlayerPrefs.GetString("hasCompleteStoryKnot");
+				hasCompleteStoryKnot = PlayerPrefs.GetString("hasCompleteStoryKnot");
 				// When the lengths differ, the complete string is rebuilt from the reached string
 				// rather than trusted.
-				if (GameSlot.hasCompleteStoryKnot.Length != GameSlot.hasReachedStoryKnot.Length)
+				if (hasCompleteStoryKnot.Length != hasReachedStoryKnot.Length)
 				{
-					GameSlot.FixCompleteKnots();
+					FixCompleteKnots();
 				}
 			}
 			catch
 			{
-				GameSlot.FixCompleteKnots();
+				FixCompleteKnots();
 			}
 		}
 		else
 		{
-			GameSlot.FixCompleteKnots();
+			FixCompleteKnots();
 		}
 		if (PlayerPrefs.HasKey("totalPlayingTime"))
 		{
@@ -558,35 +558,35 @@ public class GameSlot
 			{
 				// Times are stored as whole seconds with SetInt, so they load back without any
 				// fraction.
-				GameSlot.totalPlayingTime = PlayerPrefs.GetInt("totalPlayingTime");
-				Debug.Log("totalPlayingTime = " + GameSlot.totalPlayingTime);
+				totalPlayingTime = PlayerPrefs.GetInt("totalPlayingTime");
+				Debug.Log("totalPlayingTime = " + totalPlayingTime);
 			}
 			catch
 			{
-				GameSlot.totalPlayingTime = 0f;
+				totalPlayingTime = 0f;
 				Debug.Log("wrong total playing time");
 			}
 		}
 		else
 		{
-			GameSlot.totalPlayingTime = 0f;
+			totalPlayingTime = 0f;
 			Debug.Log("no total playing time");
 		}
 		if (PlayerPrefs.HasKey("currentRoundPlayingTime"))
 		{
 			try
 			{
-				GameSlot.currentRoundPlayingTime = PlayerPrefs.GetInt("currentRoundPlayingTime");
+				currentRoundPlayingTime = PlayerPrefs.GetInt("currentRoundPlayingTime");
 			}
 			catch
 			{
-				GameSlot.currentRoundPlayingTime = 0f;
+				currentRoundPlayingTime = 0f;
 				Debug.Log("wrong playing time");
 			}
 		}
 		else
 		{
-			GameSlot.currentRoundPlayingTime = 0f;
+			currentRoundPlayingTime = 0f;
 			Debug.Log("no playing time");
 		}
 		GameStatus.hasLoadSlotData = true;
@@ -602,18 +602,18 @@ public class GameSlot
 		{
 			try
 			{
-				GameSlot.LoadProgressSlotStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
+				LoadProgressSlotStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
 			}
 			catch
 			{
 				Debug.Log("wrong progress slot");
-				GameSlot.newMsgBoxList.Add(new MsgBox("报错", "存档损坏，已清理重置", 0));
+				newMsgBoxList.Add(new MsgBox("报错", "存档损坏，已清理重置", 0));
 			}
 		}
 		else
 		{
 			Debug.Log("no progress slot");
-			GameSlot.newMsgBoxList.Add(new MsgBox("报错", "存档不存在，已清理重置", 0));
+			newMsgBoxList.Add(new MsgBox("报错", "存档不存在，已清理重置", 0));
 		}
 	}
 
@@ -647,7 +647,7 @@ public class GameSlot
 		string result;
 		if (PlayerPrefs.HasKey("ProgressSlotStr_" + id))
 		{
-			result = GameSlot.GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
+			result = GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
 		}
 		else
 		{
@@ -663,20 +663,20 @@ public class GameSlot
 	/// </summary>
 	public static void SaveSlot(int id = 0)
 	{
-		PlayerPrefs.SetString("ProgressSlotStr_" + id, GameSlot.ProgressSlotStr);
-		PlayerPrefs.SetString("hasReachedStoryKnot", GameSlot.hasReachedStoryKnot);
-		PlayerPrefs.SetString("hasCompleteStoryKnot", GameSlot.hasCompleteStoryKnot);
-		PlayerPrefs.SetInt("totalPlayingTime", Mathf.FloorToInt(GameSlot.totalPlayingTime));
-		PlayerPrefs.SetInt("currentRoundPlayingTime", Mathf.FloorToInt(GameSlot.currentRoundPlayingTime));
+		PlayerPrefs.SetString("ProgressSlotStr_" + id, ProgressSlotStr);
+		PlayerPrefs.SetString("hasReachedStoryKnot", hasReachedStoryKnot);
+		PlayerPrefs.SetString("hasCompleteStoryKnot", hasCompleteStoryKnot);
+		PlayerPrefs.SetInt("totalPlayingTime", Mathf.FloorToInt(totalPlayingTime));
+		PlayerPrefs.SetInt("currentRoundPlayingTime", Mathf.FloorToInt(currentRoundPlayingTime));
 		if (id > 0)
 		{
-			GameSlot.newMsgBoxList.Add(new MsgBox("存档成功", "现在时刻：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm"), 0));
+			newMsgBoxList.Add(new MsgBox("存档成功", "现在时刻：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm"), 0));
 		}
 	}
 
 	public static void ShowCurrentProgressId()
 	{
-		Debug.Log("currentStoryPartLarge =" + GameSlot.currentStoryPartLarge + ",currentStoryPartSmall = " + GameSlot.currentStoryPartSmall + ",currentSentenceId = " + GameSlot.currentSentenceId);
+		Debug.Log("currentStoryPartLarge =" + currentStoryPartLarge + ",currentStoryPartSmall = " + currentStoryPartSmall + ",currentSentenceId = " + currentSentenceId);
 	}
 
 	/// <summary>
@@ -692,52 +692,52 @@ public class GameSlot
 		try
 		{
 			string slotVersion = xmlDocument.GetElementsByTagName("slotVersion")[0].InnerText;
-			GameSlot.dataBag.LoadSlotData(xmlDocument.GetElementsByTagName("bag")[0].OuterXml);
-			GameSlot.currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
-			GameSlot.currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
-			GameSlot.currentSentenceId = int.Parse(xmlDocument.GetElementsByTagName("currentSentenceId")[0].InnerText);
-			Debug.Log("currentStoryPartLarge =" + GameSlot.currentStoryPartLarge + ",currentStoryPartSmall = " + GameSlot.currentStoryPartSmall + ",currentSentenceId = " + GameSlot.currentSentenceId);
+			dataBag.LoadSlotData(xmlDocument.GetElementsByTagName("bag")[0].OuterXml);
+			currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
+			currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
+			currentSentenceId = int.Parse(xmlDocument.GetElementsByTagName("currentSentenceId")[0].InnerText);
+			Debug.Log("currentStoryPartLarge =" + currentStoryPartLarge + ",currentStoryPartSmall = " + currentStoryPartSmall + ",currentSentenceId = " + currentSentenceId);
 			// The saved countdown is parked here and applied by the next StartNewSentence, which
 			// resumes the line with the time that was left.
-			GameSlot.slotSaved_waitSentenceCD = float.Parse(xmlDocument.GetElementsByTagName("waitSentenceCD")[0].InnerText);
-			GameSlot.newDayNightTime = int.Parse(xmlDocument.GetElementsByTagName("newDayNightTime")[0].InnerText);
-			GameSlot.instantTimeChange = true;
+			slotSaved_waitSentenceCD = float.Parse(xmlDocument.GetElementsByTagName("waitSentenceCD")[0].InnerText);
+			newDayNightTime = int.Parse(xmlDocument.GetElementsByTagName("newDayNightTime")[0].InnerText);
+			instantTimeChange = true;
 			// Missions are stored as three parallel tag sequences, paired by position. Entries are
 			// appended to toShowMissionList, so the list should already be empty, as InitData
 			// leaves it.
 			int missionCount = xmlDocument.GetElementsByTagName("missionLargeId").Count;
 			for (int i = 1; i <= missionCount; i++)
 			{
-				GameSlot.toShowMissionList.Add(MapStory.GetSentence(int.Parse(xmlDocument.GetElementsByTagName("missionLargeId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSmallId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSentenceId")[i - 1].InnerText)));
+				toShowMissionList.Add(MapStory.GetSentence(int.Parse(xmlDocument.GetElementsByTagName("missionLargeId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSmallId")[i - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("missionSentenceId")[i - 1].InnerText)));
 			}
-			GameSlot.missionListChanged = true;
+			missionListChanged = true;
 			// Setting 1e8 keeps it above the 99999 threshold in CheckMissionComplete, so restored
 			// missions never time out. They stay open until items complete them.
-			GameSlot.missionCompleteCheckCD = 100000000f;
+			missionCompleteCheckCD = 100000000f;
 			int throwCount = xmlDocument.GetElementsByTagName("throwId").Count;
 			for (int j = 1; j <= throwCount; j++)
 			{
 				// Throw entries pair throwId with throwLv by position, as x = item id and y =
 				// level.
-				GameSlot.manualThrowOutItem.Add(new Vector2Int(int.Parse(xmlDocument.GetElementsByTagName("throwId")[j - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("throwLv")[j - 1].InnerText)));
+				manualThrowOutItem.Add(new Vector2Int(int.Parse(xmlDocument.GetElementsByTagName("throwId")[j - 1].InnerText), int.Parse(xmlDocument.GetElementsByTagName("throwLv")[j - 1].InnerText)));
 			}
-			GameSlot.defaultReadSpeed = 0f;
-			GameSlot.playerReadRushPower = GameSlot.defaultReadSpeed;
+			defaultReadSpeed = 0f;
+			playerReadRushPower = defaultReadSpeed;
 		}
 		catch
 		{
-			GameSlot.dataBag = new DataBag();
-			GameSlot.currentStoryPartLarge = 1;
-			GameSlot.currentStoryPartSmall = 1;
-			GameSlot.currentSentenceId = 1;
+			dataBag = new DataBag();
+			currentStoryPartLarge = 1;
+			currentStoryPartSmall = 1;
+			currentSentenceId = 1;
 			// Setting -99999 marks that no saved countdown waits to be applied, and
 			// StartNewSentence tests for values above -99998. The orders 2 and 5 are queued for
 			// another handler.
-			GameSlot.slotSaved_waitSentenceCD = -99999f;
-			GameSlot.newDayNightTime = 24000;
-			GameSlot.newMsgBoxList.Add(new MsgBox("报错", "损坏，已清理重置", 0));
-			GameSlot.systemOrderFunctionList.Add(2);
-			GameSlot.systemOrderFunctionList.Add(5);
+			slotSaved_waitSentenceCD = -99999f;
+			newDayNightTime = 24000;
+			newMsgBoxList.Add(new MsgBox("报错", "损坏，已清理重置", 0));
+			systemOrderFunctionList.Add(2);
+			systemOrderFunctionList.Add(5);
 		}
 	}
 
@@ -753,23 +753,23 @@ public class GameSlot
 			string slotStr = "<ProgressSlot>";
 			slotStr = slotStr + "<slotVersion>" + Application.version + "</slotVersion>";
 			slotStr = slotStr + "<dateTime>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "</dateTime>";
-			slotStr = slotStr + "<knotName>" + MapDataLib.storyKnot.knotTitle[GameSlot.currentStoryPartLarge - 1] + "</knotName>";
-			slotStr += GameSlot.dataBag.DataXML;
-			slotStr = slotStr + "<currentStoryPartLarge>" + GameSlot.currentStoryPartLarge + "</currentStoryPartLarge>";
-			slotStr = slotStr + "<currentStoryPartSmall>" + GameSlot.currentStoryPartSmall + "</currentStoryPartSmall>";
-			slotStr = slotStr + "<currentSentenceId>" + GameSlot.currentSentenceId + "</currentSentenceId>";
-			slotStr = slotStr + "<waitSentenceCD>" + GameSlot.waitSentenceCD + "</waitSentenceCD>";
-			slotStr = slotStr + "<newDayNightTime>" + GameSlot.current_mss.targetDayNightTime + "</newDayNightTime>";
-			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+			slotStr = slotStr + "<knotName>" + MapDataLib.storyKnot.knotTitle[currentStoryPartLarge - 1] + "</knotName>";
+			slotStr += dataBag.DataXML;
+			slotStr = slotStr + "<currentStoryPartLarge>" + currentStoryPartLarge + "</currentStoryPartLarge>";
+			slotStr = slotStr + "<currentStoryPartSmall>" + currentStoryPartSmall + "</currentStoryPartSmall>";
+			slotStr = slotStr + "<currentSentenceId>" + currentSentenceId + "</currentSentenceId>";
+			slotStr = slotStr + "<waitSentenceCD>" + waitSentenceCD + "</waitSentenceCD>";
+			slotStr = slotStr + "<newDayNightTime>" + current_mss.targetDayNightTime + "</newDayNightTime>";
+			for (int i = 1; i <= toShowMissionList.Count; i++)
 			{
-				slotStr = slotStr + "<missionLargeId>" + GameSlot.toShowMissionList[i - 1].largePartId + "</missionLargeId>";
-				slotStr = slotStr + "<missionSmallId>" + GameSlot.toShowMissionList[i - 1].smallPartId + "</missionSmallId>";
-				slotStr = slotStr + "<missionSentenceId>" + GameSlot.toShowMissionList[i - 1].sentenceOrderId + "</missionSentenceId>";
+				slotStr = slotStr + "<missionLargeId>" + toShowMissionList[i - 1].largePartId + "</missionLargeId>";
+				slotStr = slotStr + "<missionSmallId>" + toShowMissionList[i - 1].smallPartId + "</missionSmallId>";
+				slotStr = slotStr + "<missionSentenceId>" + toShowMissionList[i - 1].sentenceOrderId + "</missionSentenceId>";
 			}
-			for (int j = 1; j <= GameSlot.manualThrowOutItem.Count; j++)
+			for (int j = 1; j <= manualThrowOutItem.Count; j++)
 			{
-				slotStr = slotStr + "<throwId>" + GameSlot.manualThrowOutItem[j - 1].x + "</throwId>";
-				slotStr = slotStr + "<throwLv>" + GameSlot.manualThrowOutItem[j - 1].y + "</throwLv>";
+				slotStr = slotStr + "<throwId>" + manualThrowOutItem[j - 1].x + "</throwId>";
+				slotStr = slotStr + "<throwLv>" + manualThrowOutItem[j - 1].y + "</throwLv>";
 			}
 			slotStr += "</ProgressSlot>";
 			return slotStr;
@@ -790,29 +790,29 @@ public class GameSlot
 			string groupSpeaker = "";
 			string groupSentences = "";
 			string result;
-			if (GameSlot.historySentenceList.Count == 0)
+			if (historySentenceList.Count == 0)
 			{
 				result = "暂无历史消息";
 			}
 			else
 			{
-				groupSpeaker = GameSlot.historySpeakerList[0];
-				if (GameSlot.historySpeakerList[0] != "")
+				groupSpeaker = historySpeakerList[0];
+				if (historySpeakerList[0] != "")
 				{
-					paragraph = paragraph + GameSlot.historySpeakerList[0] + "\n";
+					paragraph = paragraph + historySpeakerList[0] + "\n";
 				}
-				groupSentences += GameSlot.historySentenceList[0];
+				groupSentences += historySentenceList[0];
 				// Lines with no speaker each end with their own newline and are not passed through
 				// turnToLines.
-				if (GameSlot.historySpeakerList[0] == "")
+				if (historySpeakerList[0] == "")
 				{
 					groupSentences += "\n";
 				}
-				for (int i = 2; i <= GameSlot.historySentenceList.Count; i++)
+				for (int i = 2; i <= historySentenceList.Count; i++)
 				{
 					// A new group starts when the speaker changes or the large knot changes. So
 					// the same speaker in a new knot still gets a fresh header.
-					if (GameSlot.historySpeakerList[i - 1] != groupSpeaker || GameSlot.historyLargeKnot[i - 1] != GameSlot.historyLargeKnot[i - 2])
+					if (historySpeakerList[i - 1] != groupSpeaker || historyLargeKnot[i - 1] != historyLargeKnot[i - 2])
 					{
 						// groupSpeaker still holds the previous group's speaker here, so the
 						// finished group is formatted by its own speaker, not the new one.
@@ -825,17 +825,17 @@ public class GameSlot
 							paragraph = paragraph + groupSentences + "\n\n";
 						}
 						groupSentences = "";
-						if (GameSlot.historySpeakerList[i - 1] != "")
+						if (historySpeakerList[i - 1] != "")
 						{
-							paragraph = paragraph + GameSlot.historySpeakerList[i - 1] + "\n";
+							paragraph = paragraph + historySpeakerList[i - 1] + "\n";
 						}
 					}
-					groupSentences += GameSlot.historySentenceList[i - 1];
-					if (GameSlot.historySpeakerList[i - 1] == "")
+					groupSentences += historySentenceList[i - 1];
+					if (historySpeakerList[i - 1] == "")
 					{
 						groupSentences += "\n";
 					}
-					groupSpeaker = GameSlot.historySpeakerList[i - 1];
+					groupSpeaker = historySpeakerList[i - 1];
 				}
 				if (groupSpeaker != "")
 				{
@@ -857,20 +857,20 @@ public class GameSlot
 	/// </summary>
 	public static void AddHistorySentence(int largeKnot, string newStrSpeaker, string newStrSentence)
 	{
-		GameSlot.historyLargeKnot.Add(largeKnot);
-		GameSlot.historySpeakerList.Add(newStrSpeaker);
-		GameSlot.historySentenceList.Add(newStrSentence);
-		if (GameSlot.historyLargeKnot.Count > 255)
+		historyLargeKnot.Add(largeKnot);
+		historySpeakerList.Add(newStrSpeaker);
+		historySentenceList.Add(newStrSentence);
+		if (historyLargeKnot.Count > 255)
 		{
-			GameSlot.historyLargeKnot.RemoveAt(0);
+			historyLargeKnot.RemoveAt(0);
 		}
-		if (GameSlot.historySpeakerList.Count > 255)
+		if (historySpeakerList.Count > 255)
 		{
-			GameSlot.historySpeakerList.RemoveAt(0);
+			historySpeakerList.RemoveAt(0);
 		}
-		if (GameSlot.historySentenceList.Count > 255)
+		if (historySentenceList.Count > 255)
 		{
-			GameSlot.historySentenceList.RemoveAt(0);
+			historySentenceList.RemoveAt(0);
 		}
 	}
 
@@ -884,21 +884,21 @@ public class GameSlot
 	{
 		if (removeId > 0)
 		{
-			GameSlot.toShowMissionList.RemoveAt(removeId - 1);
+			toShowMissionList.RemoveAt(removeId - 1);
 		}
 		else
 		{
-			GameSlot.toShowMissionList.Add(mss);
+			toShowMissionList.Add(mss);
 			if (mss.msAfterSpeed == 0)
 			{
-				GameSlot.missionCompleteCheckCD = 100000000f;
+				missionCompleteCheckCD = 100000000f;
 			}
 			else
 			{
-				GameSlot.missionCompleteCheckCD = mss.msAfterSpeed * 0.001f;
+				missionCompleteCheckCD = mss.msAfterSpeed * 0.001f;
 			}
 		}
-		GameSlot.missionListChanged = true;
+		missionListChanged = true;
 	}
 
 	/// <summary>
@@ -908,16 +908,16 @@ public class GameSlot
 	public static string GetMissionListStr()
 	{
 		string result;
-		if (GameSlot.toShowMissionList.Count == 0)
+		if (toShowMissionList.Count == 0)
 		{
 			result = "";
 		}
 		else
 		{
 			string listStr = "";
-			for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+			for (int i = 1; i <= toShowMissionList.Count; i++)
 			{
-				listStr = listStr + GameSlot.toShowMissionList[i - 1].sentence + ";";
+				listStr = listStr + toShowMissionList[i - 1].sentence + ";";
 			}
 			result = listStr;
 		}
@@ -930,10 +930,10 @@ public class GameSlot
 	/// </summary>
 	public static void ClearSpeakBubbleAndMission()
 	{
-		GameSlot.toShowSpeakList.Clear();
-		GameSlot.toShowMissionList.Clear();
-		GameSlot.missionListChanged = true;
-		GameSlot.hasCompleteMissionShowing = true;
+		toShowSpeakList.Clear();
+		toShowMissionList.Clear();
+		missionListChanged = true;
+		hasCompleteMissionShowing = true;
 	}
 
 	/// <summary>
@@ -945,7 +945,7 @@ public class GameSlot
 	{
 		for (int i = 1; i <= itemIdOrList.Count; i++)
 		{
-			if (GameSlot.HasThrownLegalItemAndList(itemIdOrList[i - 1], itemLvOrList[i - 1]))
+			if (HasThrownLegalItemAndList(itemIdOrList[i - 1], itemLvOrList[i - 1]))
 			{
 				return true;
 			}
@@ -960,7 +960,7 @@ public class GameSlot
 	{
 		for (int i = 1; i <= itemIdAndList.Count; i++)
 		{
-			if (!GameSlot.HasThrownLegalItem(itemIdAndList[i - 1], itemLvAndList[i - 1]))
+			if (!HasThrownLegalItem(itemIdAndList[i - 1], itemLvAndList[i - 1]))
 			{
 				return false;
 			}
@@ -974,11 +974,11 @@ public class GameSlot
 	/// </summary>
 	private static bool HasThrownLegalItem(int itemId, int itemLv)
 	{
-		for (int i = 1; i <= GameSlot.manualThrowOutItem.Count; i++)
+		for (int i = 1; i <= manualThrowOutItem.Count; i++)
 		{
-			if (GameSlot.manualThrowOutItem[i - 1].x == itemId)
+			if (manualThrowOutItem[i - 1].x == itemId)
 			{
-				if (GameSlot.manualThrowOutItem[i - 1].y >= itemLv)
+				if (manualThrowOutItem[i - 1].y >= itemLv)
 				{
 					return true;
 				}
@@ -996,70 +996,70 @@ public class GameSlot
 	/// </summary>
 	public static void CheckMissionComplete()
 	{
-		if (GameSlot.hasCompleteMissionShowing && GameSlot.toShowMissionList.Count > 0)
+		if (hasCompleteMissionShowing && toShowMissionList.Count > 0)
 		{
-			if (GameSlot.missionCompleteCheckCD < 99999f)
+			if (missionCompleteCheckCD < 99999f)
 			{
-				GameSlot.missionCompleteCheckCD -= Time.deltaTime;
+				missionCompleteCheckCD -= Time.deltaTime;
 			}
-			if (GameSlot.missionCompleteCheckCD <= 0f)
+			if (missionCompleteCheckCD <= 0f)
 			{
-				Vector2Int failPart = GameSlot.toShowMissionList[0].toPart[1];
-				GameSlot.toShowMissionList.Clear();
-				GameSlot.missionFailedToShow = true;
-				GameSlot.missionListChanged = true;
-				GameSlot.StoryJumpTo(failPart.x, failPart.y, false);
-				GameSlot.StartNewSentence();
+				Vector2Int failPart = toShowMissionList[0].toPart[1];
+				toShowMissionList.Clear();
+				missionFailedToShow = true;
+				missionListChanged = true;
+				StoryJumpTo(failPart.x, failPart.y, false);
+				StartNewSentence();
 			}
 			else
 			{
 				// Walking backward lets RemoveAt drop an entry without shifting the ones not yet
 				// checked. StartNewSentence can append a mission, but appends go to the end, so
 				// i-1 still names the checked entry.
-				for (int i = GameSlot.toShowMissionList.Count; i >= 1; i--)
+				for (int i = toShowMissionList.Count; i >= 1; i--)
 				{
 					// Only missions that have a failure branch can fail early. They fail when the
 					// bag has no chance of ever producing the required items. The loop stops after
 					// one failure.
-					if (GameSlot.toShowMissionList[i - 1].toPart[1].x > 0 && !GameSlot.dataBag.HasProbToHasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList))
+					if (toShowMissionList[i - 1].toPart[1].x > 0 && !dataBag.HasProbToHasItemGroupByOr(toShowMissionList[i - 1].caseItemIdList, toShowMissionList[i - 1].caseItemLvList))
 					{
-						GameSlot.missionFailedToShow = true;
-						GameSlot.missionListChanged = true;
+						missionFailedToShow = true;
+						missionListChanged = true;
 						Debug.Log("impossible mission");
-						Vector2Int failPart = GameSlot.toShowMissionList[i - 1].toPart[1];
-						GameSlot.StoryJumpTo(failPart.x, failPart.y, false);
-						GameSlot.StartNewSentence();
-						GameSlot.toShowMissionList.RemoveAt(i - 1);
+						Vector2Int failPart = toShowMissionList[i - 1].toPart[1];
+						StoryJumpTo(failPart.x, failPart.y, false);
+						StartNewSentence();
+						toShowMissionList.RemoveAt(i - 1);
 						break;
 					}
 					// Missions with bag-item conditions are tested on current bag contents.
 					// Missions without them fall through to the thrown-item test.
-					if (GameSlot.toShowMissionList[i - 1].caseItemIdList.Count > 0)
+					if (toShowMissionList[i - 1].caseItemIdList.Count > 0)
 					{
-						if (GameSlot.dataBag.HasItemGroupByOr(GameSlot.toShowMissionList[i - 1].caseItemIdList, GameSlot.toShowMissionList[i - 1].caseItemLvList) > 0)
+						if (dataBag.HasItemGroupByOr(toShowMissionList[i - 1].caseItemIdList, toShowMissionList[i - 1].caseItemLvList) > 0)
 						{
-							GameSlot.missionCheckedToShow = true;
-							GameSlot.missionListChanged = true;
-							Vector2Int successPart = GameSlot.toShowMissionList[i - 1].toPart[0];
-							GameSlot.StoryJumpTo(successPart.x, successPart.y, false);
-							GameSlot.StartNewSentence();
-							GameSlot.toShowMissionList.RemoveAt(i - 1);
+							missionCheckedToShow = true;
+							missionListChanged = true;
+							Vector2Int successPart = toShowMissionList[i - 1].toPart[0];
+							StoryJumpTo(successPart.x, successPart.y, false);
+							StartNewSentence();
+							toShowMissionList.RemoveAt(i - 1);
 						}
 					}
 					else
 					{
-						if (GameSlot.toShowMissionList[i - 1].getOutItemIdList.Count > 0 && GameSlot.HasThrownLegalItemOrList(GameSlot.toShowMissionList[i - 1].getOutItemIdList, GameSlot.toShowMissionList[i - 1].getOutItemLvList))
+						if (toShowMissionList[i - 1].getOutItemIdList.Count > 0 && HasThrownLegalItemOrList(toShowMissionList[i - 1].getOutItemIdList, toShowMissionList[i - 1].getOutItemLvList))
 						{
 							// Thrown items are cleared once they complete a mission, so they can't
 							// satisfy a later one too.
-							GameSlot.manualThrowOutItem.Clear();
-							GameSlot.missionCheckedToShow = true;
-							GameSlot.missionListChanged = true;
+							manualThrowOutItem.Clear();
+							missionCheckedToShow = true;
+							missionListChanged = true;
 							Debug.Log("complete");
-							Vector2Int successPart = GameSlot.toShowMissionList[i - 1].toPart[0];
-							GameSlot.StoryJumpTo(successPart.x, successPart.y, false);
-							GameSlot.StartNewSentence();
-							GameSlot.toShowMissionList.RemoveAt(i - 1);
+							Vector2Int successPart = toShowMissionList[i - 1].toPart[0];
+							StoryJumpTo(successPart.x, successPart.y, false);
+							StartNewSentence();
+							toShowMissionList.RemoveAt(i - 1);
 						}
 					}
 				}
@@ -1075,96 +1075,96 @@ public class GameSlot
 	/// </summary>
 	public static void StartNewSentence()
 	{
-		GameSlot.hasClickManualComplete = false;
-		GameSlot.current_mss = MapStory.GetSentence(GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId);
+		hasClickManualComplete = false;
+		current_mss = MapStory.GetSentence(currentStoryPartLarge, currentStoryPartSmall, currentSentenceId);
 		// The flag is checked after current_mss is loaded, and the reset position (2/1/1) is used
 		// only from the next call on.
-		if (GameSlot.readWrongStory)
+		if (readWrongStory)
 		{
-			GameSlot.readWrongStory = false;
+			readWrongStory = false;
 			GameStatus.printErrorInfoBullet("存档损坏！已清空！");
-			GameSlot.currentStoryPartLarge = 2;
-			GameSlot.currentStoryPartSmall = 1;
-			GameSlot.currentSentenceId = 1;
-			GameSlot.dataBag = new DataBag();
-			GameSlot.systemOrderFunctionList.Add(2);
-			GameSlot.systemOrderFunctionList.Add(5);
+			currentStoryPartLarge = 2;
+			currentStoryPartSmall = 1;
+			currentSentenceId = 1;
+			dataBag = new DataBag();
+			systemOrderFunctionList.Add(2);
+			systemOrderFunctionList.Add(5);
 		}
 		// The day/night target is pushed only when it changes, so lines that share a time don't
 		// restart the transition.
-		if (GameSlot.current_mss.targetDayNightTime != GameSlot.oldDayNightTime)
+		if (current_mss.targetDayNightTime != oldDayNightTime)
 		{
-			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
-			GameSlot.oldDayNightTime = GameSlot.current_mss.targetDayNightTime;
+			newDayNightTime = current_mss.targetDayNightTime;
+			oldDayNightTime = current_mss.targetDayNightTime;
 		}
-		if (GameSlot.current_mss.sentenceType != 2)
+		if (current_mss.sentenceType != 2)
 		{
-			GameSlot.AddHistorySentence(GameSlot.current_mss.largePartId, GameSlot.current_mss.speaker, GameSlot.ReplaceSentence(GameSlot.current_mss.sentence));
+			AddHistorySentence(current_mss.largePartId, current_mss.speaker, ReplaceSentence(current_mss.sentence));
 		}
-		if (GameSlot.current_mss.sentenceType == 4 && GameSlot.current_mss.getOutItemIdList.Count > 0)
+		if (current_mss.sentenceType == 4 && current_mss.getOutItemIdList.Count > 0)
 		{
 			// Type-4 lines that ask for thrown items clear earlier throws, so only throws made
 			// after the request count.
-			GameSlot.manualThrowOutItem.Clear();
+			manualThrowOutItem.Clear();
 		}
-		if (GameSlot.current_mss.sentenceType == 3 && GameSlot.current_mss.speaker != "")
+		if (current_mss.sentenceType == 3 && current_mss.speaker != "")
 		{
 			// For type 3 with a speaker, the text time follows the speaker string's length. For
 			// example, speed 50 and a 20-character string give 0.05*20 = 1.0 s. Adding
 			// msAfterSpeed 1000 and 0.5 gives waitSentenceCD 2.5.
-			GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.speaker).Length;
-			GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+			textFlowTime = current_mss.speed * 0.001f * ReplaceSentence(current_mss.speaker).Length;
+			waitSentenceCD = current_mss.msAfterSpeed * 0.001f + textFlowTime + 0.5f;
 		}
 		else
 		{
-			if (GameSlot.current_mss.sentenceType == 5)
+			if (current_mss.sentenceType == 5)
 			{
-				GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
+				textFlowTime = current_mss.speed * 0.001f * ReplaceSentence(current_mss.sentence).Length;
 				// Type 5 waits one second longer than the general case. With the same numbers as
 				// above, it gives 3.5 s.
-				GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f + 1f;
+				waitSentenceCD = current_mss.msAfterSpeed * 0.001f + textFlowTime + 0.5f + 1f;
 			}
 			else
 			{
-				GameSlot.textFlowTime = GameSlot.current_mss.speed * 0.001f * GameSlot.ReplaceSentence(GameSlot.current_mss.sentence).Length;
-				GameSlot.waitSentenceCD = GameSlot.current_mss.msAfterSpeed * 0.001f + GameSlot.textFlowTime + 0.5f;
+				textFlowTime = current_mss.speed * 0.001f * ReplaceSentence(current_mss.sentence).Length;
+				waitSentenceCD = current_mss.msAfterSpeed * 0.001f + textFlowTime + 0.5f;
 			}
 		}
-		GameSlot.justEndOfPart = GameSlot.current_mss.isEndSentence;
-		if (GameSlot.current_mss.soundId > 0)
+		justEndOfPart = current_mss.isEndSentence;
+		if (current_mss.soundId > 0)
 		{
-			GameSound.PlayStorySound(GameSlot.current_mss.soundId);
+			GameSound.PlayStorySound(current_mss.soundId);
 		}
-		GameSound.NewMusicPage(GameSlot.current_mss.BGMId);
+		GameSound.NewMusicPage(current_mss.BGMId);
 		// When a loaded slot parked a countdown, that value is used and the difference is kept.
 		// For example, computed 2.5 and saved 1.2 give a delta of 1.3 and a wait of 1.2. The
 		// sentinel is then reset, so this happens only once.
-		if (GameSlot.slotSaved_waitSentenceCD > -99998f)
+		if (slotSaved_waitSentenceCD > -99998f)
 		{
-			GameSlot.waitSentenceCDDelta = GameSlot.waitSentenceCD - GameSlot.slotSaved_waitSentenceCD;
-			GameSlot.waitSentenceCD = GameSlot.slotSaved_waitSentenceCD;
-			GameSlot.slotSaved_waitSentenceCD = -99999f;
+			waitSentenceCDDelta = waitSentenceCD - slotSaved_waitSentenceCD;
+			waitSentenceCD = slotSaved_waitSentenceCD;
+			slotSaved_waitSentenceCD = -99999f;
 		}
 		else
 		{
-			GameSlot.waitSentenceCDDelta = 0f;
+			waitSentenceCDDelta = 0f;
 		}
 		// Items are removed here only when the sentence has no success branch. Branching sentences
 		// leave item handling to the mission and switch checks.
-		if (GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x == 0)
+		if (current_mss.getOutItemIdList.Count > 0 && current_mss.toPart[0].x == 0)
 		{
-			for (int i = 1; i <= GameSlot.current_mss.getOutItemIdList[0].Count; i++)
+			for (int i = 1; i <= current_mss.getOutItemIdList[0].Count; i++)
 			{
-				int outItemId = GameSlot.current_mss.getOutItemIdList[0][i - 1];
+				int outItemId = current_mss.getOutItemIdList[0][i - 1];
 				if (outItemId > 0)
 				{
-					int outPosition = GameSlot.dataBag.RemoveItemBySystem(outItemId, GameSlot.current_mss.getOutItemLvList[0][i - 1]);
+					int outPosition = dataBag.RemoveItemBySystem(outItemId, current_mss.getOutItemLvList[0][i - 1]);
 					// Only slots 1–16 are recorded, as (slot, item id), and flagged as moving. Any
 					// other return value adds nothing.
 					if (outPosition >= 1 && outPosition <= 16)
 					{
-						GameSlot.systemGetOutItemIdList.Add(new Vector2Int(outPosition, outItemId));
-						GameSlot.itemIconIsMoving[outPosition - 1] = true;
+						systemGetOutItemIdList.Add(new Vector2Int(outPosition, outItemId));
+						itemIconIsMoving[outPosition - 1] = true;
 					}
 				}
 				else
@@ -1174,34 +1174,34 @@ public class GameSlot
 					if (outItemId == -5)
 					{
 						Debug.Log("qu zou mianban");
-						GameSlot.isStoryModePanelOn = false;
-						GameSlot.systemOrderFunctionList.Add(22);
+						isStoryModePanelOn = false;
+						systemOrderFunctionList.Add(22);
 					}
 				}
 			}
 		}
-		if (GameSlot.current_mss.putInItemIdList.Count > 0)
+		if (current_mss.putInItemIdList.Count > 0)
 		{
-			for (int j = 1; j <= GameSlot.current_mss.putInItemIdList[0].Count; j++)
+			for (int j = 1; j <= current_mss.putInItemIdList[0].Count; j++)
 			{
-				int inItemId = GameSlot.current_mss.putInItemIdList[0][j - 1];
+				int inItemId = current_mss.putInItemIdList[0][j - 1];
 				if (inItemId > 0)
 				{
-					int inPosition = GameSlot.dataBag.AddItemBySystem(inItemId, GameSlot.current_mss.putInItemLvList[0][j - 1]);
+					int inPosition = dataBag.AddItemBySystem(inItemId, current_mss.putInItemLvList[0][j - 1]);
 					if (inPosition >= 1 && inPosition <= 16)
 					{
-						GameSlot.systemPutInItemIdList.Add(new Vector2Int(inPosition, inItemId));
-						GameSlot.itemIconIsMoving[inPosition - 1] = true;
+						systemPutInItemIdList.Add(new Vector2Int(inPosition, inItemId));
+						itemIconIsMoving[inPosition - 1] = true;
 					}
 					else
 					{
 						// When the item can't be placed in a slot 1–16 and a success branch
 						// exists, the sentence is marked to auto-jump there once it ends.
-						if (GameSlot.current_mss.toPart[0].x > 0)
+						if (current_mss.toPart[0].x > 0)
 						{
-							GameSlot.justEndOfPart = true;
-							GameSlot.current_mss.autoJumpTo = GameSlot.current_mss.toPart[0];
-							GameSlot.current_mss.canAutoJump = true;
+							justEndOfPart = true;
+							current_mss.autoJumpTo = current_mss.toPart[0];
+							current_mss.canAutoJump = true;
 						}
 					}
 				}
@@ -1212,22 +1212,22 @@ public class GameSlot
 					// 21.
 					if (inItemId == -2)
 					{
-						GameSlot.dataBag.BagExp += GameSlot.current_mss.putInItemLvList[0][j - 1];
-						GameSlot.systemOrderFunctionList.Add(2);
+						dataBag.BagExp += current_mss.putInItemLvList[0][j - 1];
+						systemOrderFunctionList.Add(2);
 					}
 					else
 					{
 						if (inItemId == -3)
 						{
-							GameSlot.dataBag.BagEnergy += GameSlot.current_mss.putInItemLvList[0][j - 1];
-							GameSlot.systemOrderFunctionList.Add(2);
+							dataBag.BagEnergy += current_mss.putInItemLvList[0][j - 1];
+							systemOrderFunctionList.Add(2);
 						}
 						else
 						{
 							if (inItemId == -5)
 							{
-								GameSlot.isStoryModePanelOn = true;
-								GameSlot.systemOrderFunctionList.Add(21);
+								isStoryModePanelOn = true;
+								systemOrderFunctionList.Add(21);
 							}
 						}
 					}
@@ -1236,54 +1236,54 @@ public class GameSlot
 		}
 		// Types 1 and 5 go to the speak list. The scene follows the story-mode panel, and a switch
 		// back to playing is flagged if the previous line was in story state.
-		if (GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 5)
+		if (current_mss.sentenceType == 1 || current_mss.sentenceType == 5)
 		{
-			if (GameSlot.isStoryModePanelOn)
+			if (isStoryModePanelOn)
 			{
 				GameStatus.CurrentSceneState = SceneState.playing_story;
-				GameSlot.nextStoryState = SceneState.playing_story;
+				nextStoryState = SceneState.playing_story;
 			}
 			else
 			{
 				GameStatus.CurrentSceneState = SceneState.playing;
-				GameSlot.nextStoryState = SceneState.playing;
-				if (GameSlot.currentStoryState == SceneState.playing_story)
+				nextStoryState = SceneState.playing;
+				if (currentStoryState == SceneState.playing_story)
 				{
-					GameSlot.toChangeFromStoryToPlaying = true;
+					toChangeFromStoryToPlaying = true;
 				}
 			}
-			GameSlot.toShowSpeakList.Add(GameSlot.current_mss);
+			toShowSpeakList.Add(current_mss);
 		}
 		else
 		{
-			if (GameSlot.current_mss.sentenceType == 2)
+			if (current_mss.sentenceType == 2)
 			{
-				if (GameSlot.isStoryModePanelOn)
+				if (isStoryModePanelOn)
 				{
 					GameStatus.CurrentSceneState = SceneState.playing_story;
-					GameSlot.nextStoryState = SceneState.playing_story;
+					nextStoryState = SceneState.playing_story;
 				}
 				else
 				{
 					GameStatus.CurrentSceneState = SceneState.playing;
-					GameSlot.nextStoryState = SceneState.playing;
-					if (GameSlot.currentStoryState == SceneState.playing_story)
+					nextStoryState = SceneState.playing;
+					if (currentStoryState == SceneState.playing_story)
 					{
-						GameSlot.toChangeFromStoryToPlaying = true;
+						toChangeFromStoryToPlaying = true;
 					}
 				}
-				if (GameSlot.current_mss.diaBoxType == 1)
+				if (current_mss.diaBoxType == 1)
 				{
-					GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, GameSlot.current_mss.sentence, 0));
+					newMsgBoxList.Add(new MsgBox(current_mss.speaker, current_mss.sentence, 0));
 				}
 				else
 				{
-					if (GameSlot.current_mss.diaBoxType == 2)
+					if (current_mss.diaBoxType == 2)
 					{
 						// The option text is split as "label&number|label&number". For example,
 						// "Yes&1|No&2" gives labels [Yes, No] and values [1, 2]. An entry without
 						// '&' or with a non-number throws.
-						string[] options = GameSlot.current_mss.sentence.Split('|');
+						string[] options = current_mss.sentence.Split('|');
 						List<string> labels = new List<string>();
 						List<int> orderIds = new List<int>();
 						for (int k = 1; k <= options.Length; k++)
@@ -1292,7 +1292,7 @@ public class GameSlot
 							labels.Add(option[0]);
 							orderIds.Add(int.Parse(option[1]));
 						}
-						GameSlot.newMsgBoxList.Add(new MsgBox(GameSlot.current_mss.speaker, labels, orderIds));
+						newMsgBoxList.Add(new MsgBox(current_mss.speaker, labels, orderIds));
 					}
 				}
 			}
@@ -1301,65 +1301,65 @@ public class GameSlot
 				// Type 3 always uses story state. The story view continues in place only when
 				// already in story state with the same diaBoxType as the last type-3 line.
 				// Otherwise a change to story is flagged.
-				if (GameSlot.current_mss.sentenceType == 3)
+				if (current_mss.sentenceType == 3)
 				{
 					GameStatus.CurrentSceneState = SceneState.playing_story;
-					GameSlot.nextStoryState = SceneState.playing_story;
-					if (GameSlot.currentStoryState == SceneState.playing)
+					nextStoryState = SceneState.playing_story;
+					if (currentStoryState == SceneState.playing)
 					{
-						GameSlot.toChangeFromPlayingToStory = true;
-						GameSlot.toContinueStory = false;
+						toChangeFromPlayingToStory = true;
+						toContinueStory = false;
 					}
 					else
 					{
-						if (GameSlot.preStoryBackId != GameSlot.current_mss.diaBoxType)
+						if (preStoryBackId != current_mss.diaBoxType)
 						{
-							GameSlot.toChangeFromPlayingToStory = true;
-							GameSlot.toContinueStory = false;
+							toChangeFromPlayingToStory = true;
+							toContinueStory = false;
 						}
 						else
 						{
-							GameSlot.toContinueStory = true;
+							toContinueStory = true;
 						}
 					}
-					GameSlot.showParagraphTime = 0f;
-					GameSlot.preStoryBackId = GameSlot.current_mss.diaBoxType;
+					showParagraphTime = 0f;
+					preStoryBackId = current_mss.diaBoxType;
 				}
 				else
 				{
-					if (GameSlot.current_mss.sentenceType == 4)
+					if (current_mss.sentenceType == 4)
 					{
-						if (GameSlot.isStoryModePanelOn)
+						if (isStoryModePanelOn)
 						{
 							GameStatus.CurrentSceneState = SceneState.playing_story;
-							GameSlot.nextStoryState = SceneState.playing_story;
+							nextStoryState = SceneState.playing_story;
 						}
 						else
 						{
 							GameStatus.CurrentSceneState = SceneState.playing;
-							GameSlot.nextStoryState = SceneState.playing;
-							if (GameSlot.currentStoryState == SceneState.playing_story)
+							nextStoryState = SceneState.playing;
+							if (currentStoryState == SceneState.playing_story)
 							{
-								GameSlot.toChangeFromStoryToPlaying = true;
+								toChangeFromStoryToPlaying = true;
 							}
 						}
 						// Type 4 queues the sentence as a mission and starts its timeout.
-						GameSlot.ChangeMissionList(GameSlot.current_mss, 0);
+						ChangeMissionList(current_mss, 0);
 					}
 				}
 			}
 		}
 		// nextStoryState is set on every branch that changes state. For any other type it keeps
 		// its last value.
-		GameSlot.currentStoryState = GameSlot.nextStoryState;
-		if (GameSlot.current_mss.isEndOfKnot)
+		currentStoryState = nextStoryState;
+		if (current_mss.isEndOfKnot)
 		{
-			GameSlot.hasCompleteStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.hasCompleteStoryKnot, GameSlot.current_mss.largePartId, 't');
+			hasCompleteStoryKnot = MyStrFunc.ChangeStrChar(hasCompleteStoryKnot, current_mss.largePartId, 't');
 		}
 		// Sentences marked CanSave auto-save to slot 0, which queues no message box.
-		if (GameSlot.current_mss.CanSave)
+		if (current_mss.CanSave)
 		{
-			GameSlot.SaveSlot(0);
+			SaveSlot(0);
 		}
 	}
 
@@ -1369,12 +1369,12 @@ public class GameSlot
 	/// </summary>
 	private static bool CurrentMMSIsInMission()
 	{
-		for (int i = 1; i <= GameSlot.toShowMissionList.Count; i++)
+		for (int i = 1; i <= toShowMissionList.Count; i++)
 		{
-			if (GameSlot.current_mss.waitMissionId == GameSlot.toShowMissionList[i - 1].waitMissionId)
+			if (current_mss.waitMissionId == toShowMissionList[i - 1].waitMissionId)
 			{
-				GameSlot.toShowMissionList.RemoveAt(i - 1);
-				GameSlot.missionListChanged = true;
+				toShowMissionList.RemoveAt(i - 1);
+				missionListChanged = true;
 				return true;
 			}
 		}
@@ -1390,23 +1390,23 @@ public class GameSlot
 	{
 		if (isYes)
 		{
-			if (GameSlot.CurrentMMSIsInMission())
+			if (CurrentMMSIsInMission())
 			{
-				GameSlot.missionCheckedToShow = true;
+				missionCheckedToShow = true;
 			}
-			GameSlot.StoryJumpTo(GameSlot.current_mss.toPart[0].x, GameSlot.current_mss.toPart[0].y, false);
+			StoryJumpTo(current_mss.toPart[0].x, current_mss.toPart[0].y, false);
 			if (isThrownItem)
 			{
-				GameSlot.manualThrowOutItem.Clear();
+				manualThrowOutItem.Clear();
 			}
 		}
 		else
 		{
-			if (GameSlot.CurrentMMSIsInMission())
+			if (CurrentMMSIsInMission())
 			{
-				GameSlot.missionFailedToShow = true;
+				missionFailedToShow = true;
 			}
-			GameSlot.StoryJumpTo(GameSlot.current_mss.toPart[1].x, GameSlot.current_mss.toPart[1].y, false);
+			StoryJumpTo(current_mss.toPart[1].x, current_mss.toPart[1].y, false);
 		}
 	}
 
@@ -1419,9 +1419,9 @@ public class GameSlot
 		get
 		{
 			bool result;
-			if (GameSlot.current_mss.toPart[0].x > 0)
+			if (current_mss.toPart[0].x > 0)
 			{
-				if (GameSlot.current_mss.caseItemIdList.Count > 0 || GameSlot.current_mss.getOutItemIdList.Count > 0)
+				if (current_mss.caseItemIdList.Count > 0 || current_mss.getOutItemIdList.Count > 0)
 				{
 					result = true;
 				}
@@ -1444,19 +1444,19 @@ public class GameSlot
 	/// </summary>
 	public static void CheckSwitchCase()
 	{
-		Debug.Log("count = " + GameSlot.current_mss.caseItemIdList.Count);
-		if (GameSlot.current_mss.caseItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0)
+		Debug.Log("count = " + current_mss.caseItemIdList.Count);
+		if (current_mss.caseItemIdList.Count > 0 && current_mss.toPart[0].x > 0)
 		{
-			GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.dataBag.HasItemGroupByOr(GameSlot.current_mss.caseItemIdList, GameSlot.current_mss.caseItemLvList) > 0, false);
+			CheckCurrentMMSIsInMissionDisplay(current_mss, dataBag.HasItemGroupByOr(current_mss.caseItemIdList, current_mss.caseItemLvList) > 0, false);
 		}
 		else
 		{
-			if (GameSlot.current_mss.getOutItemIdList.Count > 0 && GameSlot.current_mss.toPart[0].x > 0)
+			if (current_mss.getOutItemIdList.Count > 0 && current_mss.toPart[0].x > 0)
 			{
-				GameSlot.CheckCurrentMMSIsInMissionDisplay(GameSlot.current_mss, GameSlot.HasThrownLegalItemOrList(GameSlot.current_mss.getOutItemIdList, GameSlot.current_mss.getOutItemLvList), true);
+				CheckCurrentMMSIsInMissionDisplay(current_mss, HasThrownLegalItemOrList(current_mss.getOutItemIdList, current_mss.getOutItemLvList), true);
 			}
 		}
-		GameSlot.StartNewSentence();
+		StartNewSentence();
 	}
 
 	/// <summary>
@@ -1466,15 +1466,15 @@ public class GameSlot
 	/// </summary>
 	public static void StoryJumpTo(int x, int y, bool instantChangeTime = false)
 	{
-		GameSlot.currentStoryPartLarge = x;
-		GameSlot.currentStoryPartSmall = y;
-		GameSlot.currentSentenceId = 1;
-		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.HasReachedStoryKnot, x, 't');
+		currentStoryPartLarge = x;
+		currentStoryPartSmall = y;
+		currentSentenceId = 1;
+		HasReachedStoryKnot = MyStrFunc.ChangeStrChar(HasReachedStoryKnot, x, 't');
 		if (instantChangeTime)
 		{
-			GameSlot.current_mss = MapStory.GetSentence(x, y, 1);
-			GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
-			GameSlot.instantTimeChange = true;
+			current_mss = MapStory.GetSentence(x, y, 1);
+			newDayNightTime = current_mss.targetDayNightTime;
+			instantTimeChange = true;
 		}
 		Debug.Log("hasReachedStoryKnot updated");
 	}
@@ -1485,12 +1485,12 @@ public class GameSlot
 	/// </summary>
 	public static void StoryJumpToAndSkipToSwitchMission(int x, int y, int z = 1)
 	{
-		GameSlot.currentStoryPartLarge = x;
-		GameSlot.currentStoryPartSmall = y;
-		GameSlot.currentSentenceId = MapStory.GetFirstMissionId(x, y, z);
-		GameSlot.current_mss = MapStory.GetSentence(GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId);
-		GameSlot.newDayNightTime = GameSlot.current_mss.targetDayNightTime;
-		GameSlot.instantTimeChange = true;
+		currentStoryPartLarge = x;
+		currentStoryPartSmall = y;
+		currentSentenceId = MapStory.GetFirstMissionId(x, y, z);
+		current_mss = MapStory.GetSentence(currentStoryPartLarge, currentStoryPartSmall, currentSentenceId);
+		newDayNightTime = current_mss.targetDayNightTime;
+		instantTimeChange = true;
 	}
 
 	/// <summary>
@@ -1502,15 +1502,15 @@ public class GameSlot
 		string sentence = rawSentence;
 		if (sentence.Contains("$BagLv"))
 		{
-			sentence = sentence.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
+			sentence = sentence.Replace("$BagLv", dataBag.bagLevel.ToString());
 		}
 		if (sentence.Contains("$ItemLv"))
 		{
-			for (int i = 1; i <= GameSlot.dataBag.itemId.Count; i++)
+			for (int i = 1; i <= dataBag.itemId.Count; i++)
 			{
-				if (sentence.Contains("$ItemLv" + GameSlot.dataBag.itemId[i - 1]))
+				if (sentence.Contains("$ItemLv" + dataBag.itemId[i - 1]))
 				{
-					sentence = sentence.Replace("$ItemLv" + GameSlot.dataBag.itemId[i - 1], GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.itemId[i - 1]).ToString());
+					sentence = sentence.Replace("$ItemLv" + dataBag.itemId[i - 1], dataBag.GetItemMaxLv(dataBag.itemId[i - 1]).ToString());
 				}
 			}
 		}
