@@ -432,7 +432,7 @@ public class GameSlot
 	{
 		hasReachedStoryKnot = "t";
 		hasCompleteStoryKnot = "f";
-		for (int i = 1; i <= 45; i++)
+		for (int i = 1; i <= knotCountExceptPrologue; i++)
 		{
 			hasReachedStoryKnot += "f";
 			hasCompleteStoryKnot += "f";
@@ -466,7 +466,7 @@ public class GameSlot
 	private static void FixCompleteKnots()
 	{
 		hasCompleteStoryKnot = "t";
-		for (int i = 1; i <= 45; i++)
+		for (int i = 1; i <= knotCountExceptPrologue; i++)
 		{
 			if (hasReachedStoryKnot[i - 1] == 't')
 			{
@@ -488,7 +488,7 @@ public class GameSlot
 	{
 		HasReachedStoryKnot = "t";
 		hasCompleteStoryKnot = "t";
-		for (int i = 1; i <= 45; i++)
+		for (int i = 1; i <= knotCountExceptPrologue; i++)
 		{
 			HasReachedStoryKnot += "t";
 			hasCompleteStoryKnot += "t";
@@ -1643,8 +1643,7 @@ public class GameSlot
 	public static bool toCompleteBubbleInManual = false;
 
 	/// <summary>
-	/// 45 matches the number of characters the knot loops append after the leading one, which gives
-	/// 46 in all.
+	/// The knot loops append this many characters after the leading one, which gives 46 in all.
 	/// </summary>
 	public const int knotCountExceptPrologue = 45;
 
