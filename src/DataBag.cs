@@ -335,12 +335,12 @@ public class DataBag
     /// </summary>
     public int HasItemGroup(List<int> idList, List<int> lvList)
     {
-        int num = Mathf.Min(idList.Count, lvList.Count);
-        if (num == 0)
+        int count = Mathf.Min(idList.Count, lvList.Count);
+        if (count == 0)
         {
             return 1;
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= count; i++)
         {
             if (HasItem(idList[i - 1], lvList[i - 1]) == 0)
             {
@@ -354,12 +354,12 @@ public class DataBag
     /// </summary>
     public int HasItemGroupByOr(List<List<int>> idOrList, List<List<int>> lvOrList)
     {
-        int num = Mathf.Min(idOrList.Count, lvOrList.Count);
-        if (num == 0)
+        int count = Mathf.Min(idOrList.Count, lvOrList.Count);
+        if (count == 0)
         {
             return 1;
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= count; i++)
         {
             if (HasItemGroup(idOrList[i - 1], lvOrList[i - 1]) > 0)
             {
@@ -370,12 +370,12 @@ public class DataBag
     }
     public bool HasProbToHasItemGroupByOr(List<List<int>> idOrList, List<List<int>> lvOrList)
     {
-        int num = Mathf.Min(idOrList.Count, lvOrList.Count);
-        if (num == 0)
+        int count = Mathf.Min(idOrList.Count, lvOrList.Count);
+        if (count == 0)
         {
             return true;
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= count; i++)
         {
             if (HasProbToHasItemGroup(idOrList[i - 1], lvOrList[i - 1]))
             {
@@ -390,12 +390,12 @@ public class DataBag
     /// </summary>
     public bool HasProbToHasItemGroup(List<int> idList, List<int> lvList)
     {
-        int num = Mathf.Min(idList.Count, lvList.Count);
-        if (num == 0)
+        int count = Mathf.Min(idList.Count, lvList.Count);
+        if (count == 0)
         {
             return true;
         }
-        for (int i = 1; i <= num; i++)
+        for (int i = 1; i <= count; i++)
         {
             if (lvList[i - 1] > 0 && HasItem(idList[i - 1], 1) == 0)
             {
@@ -409,15 +409,15 @@ public class DataBag
     /// </summary>
     public int GetItemMaxLv(int theItemId)
     {
-        int num = 0;
+        int maxLv = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
-            if (itemId[i - 1] == theItemId && itemLv[i - 1] > num)
+            if (itemId[i - 1] == theItemId && itemLv[i - 1] > maxLv)
             {
-                num = itemLv[i - 1];
+                maxLv = itemLv[i - 1];
             }
         }
-        return num;
+        return maxLv;
     }
     /// <summary>
     /// Removes the first match that HasItem finds and returns the freed slot position, or 0 when
@@ -426,15 +426,15 @@ public class DataBag
     /// </summary>
     public int RemoveItemBySystem(int id, int lv)
     {
-        int num = HasItem(id, lv);
-        if (num > 0 && id > 0 && HasItem(id, 1) > 0)
+        int orderId = HasItem(id, lv);
+        if (orderId > 0 && id > 0 && HasItem(id, 1) > 0)
         {
-            int result = itemPosition[num - 1];
-            itemId.RemoveAt(num - 1);
-            itemLv.RemoveAt(num - 1);
-            itemProgress.RemoveAt(num - 1);
-            itemPosition.RemoveAt(num - 1);
-            return result;
+            int position = itemPosition[orderId - 1];
+            itemId.RemoveAt(orderId - 1);
+            itemLv.RemoveAt(orderId - 1);
+            itemProgress.RemoveAt(orderId - 1);
+            itemPosition.RemoveAt(orderId - 1);
+            return position;
         }
         return 0;
     }
@@ -445,22 +445,22 @@ public class DataBag
         {
             return 17;
         }
-        int num = 0;
+        int position = 0;
         // Takes the lowest free slot, but appends the item at the end of the lists, so list order
         // and slot order can diverge.
         for (int i = 1; i <= 16; i++)
         {
             if (GetItemId(i) == 0)
             {
-                num = i;
+                position = i;
                 break;
             }
         }
         itemId.Add(id);
         itemLv.Add(lv);
         itemProgress.Add(0);
-        itemPosition.Add(num);
-        return num;
+        itemPosition.Add(position);
+        return position;
     }
     /// <summary>
     /// i is an order id, not a slot position.
@@ -469,20 +469,20 @@ public class DataBag
     {
         int lv = itemLv[i - 1];
         int expNeedByLv = MapDataLib.mdItem.GetExpNeedByLv(lv);
-        int num = itemProgress[i - 1];
-        return expNeedByLv - num;
+        int progress = itemProgress[i - 1];
+        return expNeedByLv - progress;
     }
     public int GetTotalForgeAtkPlus()
     {
-        int num = 0;
+        int total = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
             if (itemId[i - 1] == 1)
             {
-                num += MapDataLib.mdItem.GetValueByLv(1, itemLv[i - 1]);
+                total += MapDataLib.mdItem.GetValueByLv(1, itemLv[i - 1]);
             }
         }
-        return num;
+        return total;
     }
     /// <summary>
     /// Maps the auto order 1–4 to item ids 2, 5, 8 and 9. Any other value looks up id 0, which
@@ -490,68 +490,68 @@ public class DataBag
     /// </summary>
     public int GetTotalAutoForge(int autoOrder)
     {
-        int num = 0;
-        int num2 = 0;
+        int total = 0;
+        int autoItemId = 0;
         if (autoOrder == 1)
         {
-            num2 = 2;
+            autoItemId = 2;
         }
         else if (autoOrder == 2)
         {
-            num2 = 5;
+            autoItemId = 5;
         }
         else if (autoOrder == 3)
         {
-            num2 = 8;
+            autoItemId = 8;
         }
         else if (autoOrder == 4)
         {
-            num2 = 9;
+            autoItemId = 9;
         }
         for (int i = 1; i <= itemId.Count; i++)
         {
-            if (itemId[i - 1] == num2)
+            if (itemId[i - 1] == autoItemId)
             {
-                num += MapDataLib.mdItem.GetValueByLv(num2, itemLv[i - 1]);
+                total += MapDataLib.mdItem.GetValueByLv(autoItemId, itemLv[i - 1]);
             }
         }
-        return num;
+        return total;
     }
     public int GetTotalEnergyRecoverPlus()
     {
-        int num = 0;
+        int total = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
             if (itemId[i - 1] == 3)
             {
-                num += MapDataLib.mdItem.GetValueByLv(3, itemLv[i - 1]);
+                total += MapDataLib.mdItem.GetValueByLv(3, itemLv[i - 1]);
             }
         }
-        return num;
+        return total;
     }
     public int GetTotalDissolveGetPlus()
     {
-        int num = 0;
+        int total = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
             if (itemId[i - 1] == 4)
             {
-                num += MapDataLib.mdItem.GetValueByLv(4, itemLv[i - 1]);
+                total += MapDataLib.mdItem.GetValueByLv(4, itemLv[i - 1]);
             }
         }
-        return num;
+        return total;
     }
     public int GetTotalExpBonus()
     {
-        int num = 0;
+        int total = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
             if (itemId[i - 1] == 6)
             {
-                num += MapDataLib.mdItem.GetValueByLv(6, itemLv[i - 1]);
+                total += MapDataLib.mdItem.GetValueByLv(6, itemLv[i - 1]);
             }
         }
-        return num;
+        return total;
     }
     /// <summary>
     /// Gives one entry per item 7 in list order, rather than a sum.
@@ -634,15 +634,15 @@ public class DataBag
     }
     public int GetPotionCount()
     {
-        int num = 0;
+        int count = 0;
         for (int i = 1; i <= itemId.Count; i++)
         {
             if (itemId[i - 1] == 10)
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
     public int ValueOfCombine(int j)
     {
@@ -651,11 +651,11 @@ public class DataBag
         // level 1. The sum is then scaled by combineProgressUsePct and the dissolve bonus
         // percentage. For example, a base of 20, expNeedSum[1] = 150 and progress 10 at level 3
         // give 180, and a bonus of 20 multiplies that by 1.2.
-        int num = Mathf.RoundToInt(MapDataLib.mdItem.startEnergyNeed * 0.5f);
-        int num2 = itemLv[j - 1];
-        int num3 = itemProgress[j - 1];
-        num += ((num2 > 1) ? (MapDataLib.mdItem.expNeedSum[num2 - 2] + num3) : num3);
-        return Mathf.RoundToInt(num * MapDataLib.mdItem.combineProgressUsePct * (100 + GetTotalDissolveGetPlus()) / 100f);
+        int value = Mathf.RoundToInt(MapDataLib.mdItem.startEnergyNeed * 0.5f);
+        int lv = itemLv[j - 1];
+        int progress = itemProgress[j - 1];
+        value += ((lv > 1) ? (MapDataLib.mdItem.expNeedSum[lv - 2] + progress) : progress);
+        return Mathf.RoundToInt(value * MapDataLib.mdItem.combineProgressUsePct * (100 + GetTotalDissolveGetPlus()) / 100f);
     }
     /// <summary>
     /// Finds the first receiver in list order, paired with any other item with id 10, whose
@@ -675,8 +675,8 @@ public class DataBag
                     {
                         int lv = itemLv[i - 1];
                         int expNeedByLv = MapDataLib.mdItem.GetExpNeedByLv(lv);
-                        int num = ValueOfCombine(j);
-                        if (itemProgress[i - 1] + num > expNeedByLv)
+                        int combineValue = ValueOfCombine(j);
+                        if (itemProgress[i - 1] + combineValue > expNeedByLv)
                         {
                             return new Vector2Int(itemPosition[i - 1], itemPosition[j - 1]);
                         }
