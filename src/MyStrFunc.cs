@@ -134,17 +134,17 @@ public class MyStrFunc
 	
 	public static string GetPlayTimeByFloat(float trueSec)
 	{
-		int showSec = 0;
+		int showHour = 0;
 		int showMin = 0;
 		// Whole seconds are integer-divided, so 3725.9 s gives 62 minutes, shown as 2 after the
 		// modulo.
-		showMin = Mathf.FloorToInt((float)(Mathf.FloorToInt(trueSec) / 60)) % 60;
-		// showSec receives whole hours: 3725 s gives 1, so the result reads 1 hour 2 minutes.
-		showSec = Mathf.FloorToInt((float)(Mathf.FloorToInt(trueSec) / 3600));
-		if (showSec > 0)
+		showMin = Mathf.FloorToInt(Mathf.FloorToInt(trueSec) / 60) % 60;
+		// Whole hours: 3725 s gives 1, so the result reads 1 hour 2 minutes.
+		showHour = Mathf.FloorToInt(Mathf.FloorToInt(trueSec) / 3600);
+		if (showHour > 0)
 		{
 			//now时长已经过了1小时
-			return showSec + "小时" + showMin + "分钟";
+			return showHour + "小时" + showMin + "分钟";
 		}
 		// Under an hour only minutes show, so 59 s formats as zero minutes.
 		return showMin + "分钟";
@@ -197,15 +197,12 @@ public class MyStrFunc
 		{
 			return list;
 		}
-		string[] array = dataStr.Split(new char[]
-		{
-			c
-		});
-		for (int i = 1; i <= array.Length; i++)
+		string[] parts = dataStr.Split(c);
+		for (int i = 1; i <= parts.Length; i++)
 		{
 			try
 			{
-				list.Add(int.Parse(array[i - 1]));
+				list.Add(int.Parse(parts[i - 1]));
 			}
 			catch
 			{
@@ -226,14 +223,11 @@ public class MyStrFunc
 		{
 			return list;
 		}
-		string[] array = dataStr.Split(new char[]
-		{
-			charOfOr
-		});
-		for (int i = 1; i <= array.Length; i++)
+		string[] groups = dataStr.Split(charOfOr);
+		for (int i = 1; i <= groups.Length; i++)
 		{
 			list.Add(new List<int>());
-			list[i - 1] = GetSplitIntByChar(array[i - 1], charOfAnd);
+			list[i - 1] = GetSplitIntByChar(groups[i - 1], charOfAnd);
 		}
 		return list;
 	}
@@ -351,32 +345,32 @@ public class MyStrFunc
 } // end of class
 
 /// <summary>
-/// The array sizes must match the loop counts 16, 10, 39 and 12, because Start and Update index
-/// them directly.
+/// The array sizes must match GameSound's sound and music counts, because Start and Update loop
+/// to those counts and index them directly.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
 	// Forge
-	public GameObject[] soundList_forge = new GameObject[16];
+	public GameObject[] soundList_forge = new GameObject[GameSound.soundCount_forge];
 	// System
-	public GameObject[] soundList_system = new GameObject[10];
+	public GameObject[] soundList_system = new GameObject[GameSound.soundCount_system];
 	// Story
-	public GameObject[] soundList_story = new GameObject[39];
+	public GameObject[] soundList_story = new GameObject[GameSound.soundCount_story];
 	// MusicBox
-	public GameObject[] musicList = new GameObject[12];
+	public GameObject[] musicList = new GameObject[GameSound.musicCount];
 	
 	// AudioSource - Forge
-	private AudioSource[] audioSourceList_forge = new AudioSource[16];
+	private AudioSource[] audioSourceList_forge = new AudioSource[GameSound.soundCount_forge];
 	// AudioSource - System
-	private AudioSource[] audioSourceList_system = new AudioSource[10];
+	private AudioSource[] audioSourceList_system = new AudioSource[GameSound.soundCount_system];
 	// AudioSource - Story
-	private AudioSource[] audioSourceList_story = new AudioSource[39];
+	private AudioSource[] audioSourceList_story = new AudioSource[GameSound.soundCount_story];
 	// AudioSource - MusicBox
-	private AudioSource[] audioSourceList_music = new AudioSource[12];
+	private AudioSource[] audioSourceList_music = new AudioSource[GameSound.musicCount];
 	void Start()
 	{
 		// 钉锤音 SE1-SE16
-		for (int i = 1; i <= 16; i++)
+		for (int i = 1; i <= GameSound.soundCount_forge; i++)
 		{
 			// Instantiate copies a template's current settings, so a volume set on a cached source
 			// applies only to copies spawned afterwards.
@@ -387,7 +381,7 @@ public class SoundManager : MonoBehaviour
 			audioSourceList_forge[i - 1].volume = GameSound.volume_forge * 0.01f;
 		}
 		// 系统音 SES1-SES10
-		for (int i = 1; i <= 10; i++)
+		for (int i = 1; i <= GameSound.soundCount_system; i++)
 		{
 			audioSourceList_system[i - 1] = soundList_system[i - 1].GetComponent<AudioSource>();
 			audioSourceList_system[i - 1].Stop();
@@ -395,7 +389,7 @@ public class SoundManager : MonoBehaviour
 			audioSourceList_system[i - 1].volume = GameSound.volume_forge * 0.01f;
 		}
 		// 故事音效 ES1-ES39
-		for (int i = 1; i <= 39; i++)
+		for (int i = 1; i <= GameSound.soundCount_story; i++)
 		{
 			audioSourceList_story[i - 1] = soundList_story[i - 1].GetComponent<AudioSource>();
 			audioSourceList_story[i - 1].Stop();
@@ -403,7 +397,7 @@ public class SoundManager : MonoBehaviour
 		}
 		
 		// 音乐盒 BABY
-		for (int i = 1; i <= 12; i++)
+		for (int i = 1; i <= GameSound.musicCount; i++)
 		{
 			audioSourceList_music[i - 1] = musicList[i - 1].GetComponent<AudioSource>();
 			// Tracks start silent, and the crossfade sets their levels.
@@ -419,7 +413,7 @@ public class SoundManager : MonoBehaviour
 	void Update()
 	{
 		// Forge
-		for (int i = 1; i <= 16; i++)
+		for (int i = 1; i <= GameSound.soundCount_forge; i++)
 		{
 			// 判断是否要发出声音
 			if (GameSound.isSoundStart_forge[i - 1] == true)
@@ -431,7 +425,7 @@ public class SoundManager : MonoBehaviour
 			}
 		}
 		// System
-		for (int i = 1; i <= 10; i++)
+		for (int i = 1; i <= GameSound.soundCount_system; i++)
 		{
 			// 判断是否要发出声音
 			if (GameSound.isSoundStart_system[i - 1] == true)
@@ -443,7 +437,7 @@ public class SoundManager : MonoBehaviour
 			}
 		}
 		// Story
-		for (int i = 1; i <= 39; i++)
+		for (int i = 1; i <= GameSound.soundCount_story; i++)
 		{
 			// 判断是否要发出声音
 			if (GameSound.isSoundStart_story[i - 1] == true)
@@ -464,12 +458,12 @@ public class SoundManager : MonoBehaviour
 			GameSound.soundChanged = false;
 			
 			// Forge
-			for (int i = 1; i <= 16; i++)
+			for (int i = 1; i <= GameSound.soundCount_forge; i++)
 			{
 				audioSourceList_forge[i - 1].volume = GameSound.volume_forge * 0.01f;
 			}
 			// Story
-			for (int i = 1; i <= 39; i++)
+			for (int i = 1; i <= GameSound.soundCount_story; i++)
 			{
 				audioSourceList_story[i - 1].volume = GameSound.volume_story * 0.01f;
 			}
@@ -500,7 +494,7 @@ public class SoundManager : MonoBehaviour
 		// (0.2 + 0.6 * 0.5) * 0.5 = 0.25.
 		for (float t = 0f; t <= 1f; t += Time.deltaTime)
 		{
-			for (int i = 1; i <= 12; i++)
+			for (int i = 1; i <= GameSound.musicCount; i++)
 			{
 				// 净增益/损
 				float ICVolume = MapDataLib.musicBox.volume[GameSound.nextMusicBoxId][i - 1] - MapDataLib.musicBox.volume[GameSound.currentMusicBoxId][i - 1];
@@ -511,7 +505,7 @@ public class SoundManager : MonoBehaviour
 		}
 		// t seldom lands exactly on 1, so the next preset is applied exactly here;
 		// currentMusicBoxId is left unchanged.
-		for (int i = 1; i <= 12; i++)
+		for (int i = 1; i <= GameSound.musicCount; i++)
 		{
 			audioSourceList_music[i - 1].volume = MapDataLib.musicBox.volume[GameSound.nextMusicBoxId][i - 1] * GameSound.volume_music * 0.01f;
 		}
