@@ -2154,8 +2154,7 @@ public class COPanelList : MonoBehaviour
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel) return 1;
         int dissolveNumber = (1 + GameSlot.dataBag.GetTotalForgeAtkPlus()) * 5;
-        int result = ItemAddProgress(choosedCellPosition, -dissolveNumber);
-        return result;
+        return ItemAddProgress(choosedCellPosition, -dissolveNumber);
     }
     /// <summary>
     /// Single dissolve button, with the same amount as TryDissolve.
