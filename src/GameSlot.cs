@@ -22,16 +22,14 @@ public class GameSlot
 	{
 		get
 		{
-			bool result;
 			if (isMsgBoxOn || isMsgBoxShowing)
 			{
-				result = true;
+				return true;
 			}
 			else
 			{
-				result = false;
+				return false;
 			}
-			return result;
 		}
 	}
 
@@ -50,16 +48,14 @@ public class GameSlot
 	{
 		get
 		{
-			float result;
 			if (titleDayNightTime < 0f)
 			{
-				result = titleDayNightTime + 24f;
+				return titleDayNightTime + 24f;
 			}
 			else
 			{
-				result = titleDayNightTime;
+				return titleDayNightTime;
 			}
-			return result;
 		}
 	}
 
@@ -71,16 +67,14 @@ public class GameSlot
 	{
 		get
 		{
-			float result;
 			if (MissionListCount == 0 && current_mss.getOutItemIdList.Count == 0 && current_mss.putInItemIdList.Count == 0)
 			{
-				result = playerReadRushPower;
+				return playerReadRushPower;
 			}
 			else
 			{
-				result = 0f;
+				return 0f;
 			}
-			return result;
 		}
 	}
 
@@ -93,30 +87,28 @@ public class GameSlot
 	{
 		get
 		{
-			string result;
 			if (defaultReadSpeed > -0.1f && defaultReadSpeed < 0.1f)
 			{
-				result = "1倍速";
+				return "1倍速";
 			}
 			else
 			{
 				if (defaultReadSpeed > 0.15f && defaultReadSpeed < 0.35f)
 				{
-					result = "2倍速";
+					return "2倍速";
 				}
 				else
 				{
 					if (defaultReadSpeed > 0.4f && defaultReadSpeed < 0.6f)
 					{
-						result = "3倍速";
+						return "3倍速";
 					}
 					else
 					{
-						result = "倍速异常";
+						return "倍速异常";
 					}
 				}
 			}
-			return result;
 		}
 	}
 
@@ -160,16 +152,14 @@ public class GameSlot
 	{
 		get
 		{
-			bool result;
 			if (isManualRead && current_mss.getOutItemIdList.Count == 0 && current_mss.putInItemIdList.Count == 0 && (current_mss.sentenceType == 1 || current_mss.sentenceType == 3) && !isStoryModePanelOn)
 			{
-				result = true;
+				return true;
 			}
 			else
 			{
-				result = false;
+				return false;
 			}
-			return result;
 		}
 	}
 
@@ -177,16 +167,14 @@ public class GameSlot
 	{
 		get
 		{
-			string result;
 			if (isManualRead)
 			{
-				result = "手动";
+				return "手动";
 			}
 			else
 			{
-				result = "自动";
+				return "自动";
 			}
-			return result;
 		}
 	}
 
@@ -644,16 +632,14 @@ public class GameSlot
 	/// </summary>
 	public static string GetSlotBriefStr(int id = 0)
 	{
-		string result;
 		if (PlayerPrefs.HasKey("ProgressSlotStr_" + id))
 		{
-			result = GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
+			return GetSlotBriefStr(PlayerPrefs.GetString("ProgressSlotStr_" + id));
 		}
 		else
 		{
-			result = "空存档";
+			return "空存档";
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -789,10 +775,9 @@ public class GameSlot
 			string paragraph = "";
 			string groupSpeaker = "";
 			string groupSentences = "";
-			string result;
 			if (historySentenceList.Count == 0)
 			{
-				result = "暂无历史消息";
+				return "暂无历史消息";
 			}
 			else
 			{
@@ -845,9 +830,8 @@ public class GameSlot
 				{
 					paragraph = paragraph + groupSentences + "\n\n";
 				}
-				result = paragraph;
+				return paragraph;
 			}
-			return result;
 		}
 	}
 
@@ -907,10 +891,9 @@ public class GameSlot
 	/// </summary>
 	public static string GetMissionListStr()
 	{
-		string result;
 		if (toShowMissionList.Count == 0)
 		{
-			result = "";
+			return "";
 		}
 		else
 		{
@@ -919,9 +902,8 @@ public class GameSlot
 			{
 				listStr = listStr + toShowMissionList[i - 1].sentence + ";";
 			}
-			result = listStr;
+			return listStr;
 		}
-		return result;
 	}
 
 	/// <summary>
@@ -1418,23 +1400,21 @@ public class GameSlot
 	{
 		get
 		{
-			bool result;
 			if (current_mss.toPart[0].x > 0)
 			{
 				if (current_mss.caseItemIdList.Count > 0 || current_mss.getOutItemIdList.Count > 0)
 				{
-					result = true;
+					return true;
 				}
 				else
 				{
-					result = false;
+					return false;
 				}
 			}
 			else
 			{
-				result = false;
+				return false;
 			}
-			return result;
 		}
 	}
 
