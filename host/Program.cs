@@ -149,7 +149,7 @@ public class Program
         Get<GameObject>(msgBox, "title").transform.parent = box;
         Get<GameObject>(msgBox, "content").transform.parent = box;
         foreach (GameObject button in Get<GameObject[]>(msgBox, "buttons")) button.transform.parent = box;
-        scene.AddRange(new[] { endingList });
+        scene.Add(endingList);
     }
 
     static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
