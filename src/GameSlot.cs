@@ -682,7 +682,7 @@ public class GameSlot
 			currentStoryPartLarge = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartLarge")[0].InnerText);
 			currentStoryPartSmall = int.Parse(xmlDocument.GetElementsByTagName("currentStoryPartSmall")[0].InnerText);
 			currentSentenceId = int.Parse(xmlDocument.GetElementsByTagName("currentSentenceId")[0].InnerText);
-			Debug.Log("currentStoryPartLarge =" + currentStoryPartLarge + ",currentStoryPartSmall = " + currentStoryPartSmall + ",currentSentenceId = " + currentSentenceId);
+			ShowCurrentProgressId();
 			// The saved countdown is parked here and applied by the next StartNewSentence, which
 			// resumes the line with the time that was left.
 			slotSaved_waitSentenceCD = float.Parse(xmlDocument.GetElementsByTagName("waitSentenceCD")[0].InnerText);
