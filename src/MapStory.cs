@@ -200,9 +200,7 @@ public class MapStory
                         GameSlot.toChangeFromPlayingToStory = true;
                     }
 
-                    GameSlot.currentStoryPartLarge = part1;
-                    GameSlot.currentStoryPartSmall = part2;
-                    return orderId;
+                    break;
                 }
 
                 // Only the first group of the get-out list is used. Each positive id is removed,
